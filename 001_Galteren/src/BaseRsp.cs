@@ -1,0 +1,9 @@
+namespace Galteren {
+    /// <summary>
+    /// Empty base type for server responses.
+    /// </summary>
+    public class BaseRsp {
+        public BaseRsp() {
+        }
+    }
+}
