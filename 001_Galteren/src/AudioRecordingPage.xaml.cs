@@ -5,8 +5,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Galteren.DataEntities;
-using Galteren.DataProvider;
-using Galteren.Toolkit;
 using Galteren.Utility;
 using Galteren.DependencyFacades;
 using Galteren.ViewModel;

@@ -1,14 +1,6 @@
-using Galteren.Helper;
 using Galteren.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-
-
-
-using Syncfusion.SfListView.XForms;
-
-using Galteren.Toolkit.Data;
-using Galteren.ViewModal;
 using Galteren.DataEntities;
 
 namespace Galteren

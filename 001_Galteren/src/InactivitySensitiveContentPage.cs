@@ -92,7 +92,7 @@ namespace Galteren
         /// added.
         /// </summary>
         private static void OnTouch(object sender, EventArgs ev)
-        { } 
+        { Lock.Touch(); }
 
         protected static void FixOrientation(Orientation target)
         {

@@ -45,13 +45,13 @@ namespace Galteren
 
             // Completed on each field moves focus down the form: ip, port, username, password,
             // then the Sign In button. Any field not matched here keeps focus.
-            if (focusedEntry.Equals(FindByName<Entry>("ip")))
+            if (focusedEntry.Equals(this.FindByName<Entry>("ip")))
                 port.Focus();
-            else if (focusedEntry.Equals(FindByName<Entry>("port")))
+            else if (focusedEntry.Equals(this.FindByName<Entry>("port")))
                 username.Focus();
-            else if (focusedEntry.Equals(FindByName<Entry>("username")))
+            else if (focusedEntry.Equals(this.FindByName<Entry>("username")))
                 password.Focus();
-            else if (focusedEntry.Equals(FindByName<Entry>("password")))
+            else if (focusedEntry.Equals(this.FindByName<Entry>("password")))
                 login.Focus();
         }
 

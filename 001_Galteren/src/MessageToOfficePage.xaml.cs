@@ -1,6 +1,5 @@
 using Galteren.Model.DataEntities;
 using Galteren.PelneLio;
-using Galteren.Toolkit;
 using Galteren.ViewModel;
 using Microsoft.AppCenter.Analytics;
 using System.Collections.Generic;

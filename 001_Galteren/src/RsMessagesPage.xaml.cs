@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Galteren.Model.DataEntities;
-using Galteren.Toolkit;
 using Galteren.ViewModel;
 using Microsoft.AppCenter.Analytics;
-using Toasts.Forms.Plugin.Abstractions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

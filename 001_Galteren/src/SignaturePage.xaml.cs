@@ -1,7 +1,4 @@
-using Galteren.Analytics;
 using Galteren.DependencyFacades;
-using Galteren.DependencyFacades.Device;
-using Galteren.Utility.CustomControls;
 using Galteren.ViewModel;
 using System;
 using Xamarin.Forms;
@@ -26,7 +23,7 @@ namespace Galteren
 
             InitializeComponent();
 
-            ToolbarBackButton.OverrideOnBack(this, "Save and Exit", useDeviceSensor: true);
+            ToolbarBackButton.OverrideOnBack(this, "Save and Exit", true);
             viewModel = new SignatureViewModel(this, v);
             BindingContext = viewModel;
 

@@ -1,5 +1,4 @@
 using Galteren.DataEntities;
-using Galteren.Interface;
 using Microsoft.AppCenter.Analytics;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

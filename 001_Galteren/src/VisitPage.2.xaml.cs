@@ -1,25 +1,13 @@
-using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Galteren.Activity;
-using Galteren.BusinessLogic;
-using Galteren.Database;
-using Galteren.Database.DBObject;
-using Galteren.Resources;
 using Galteren.Utility;
-using Galteren.Utility.CustomControls;
 
 namespace Galteren
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class VisitPage : InactivitySensitiveContentPage
     {
-        public VisitPage()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateTasksHeaderTemplate()
         {
             return new DataTemplate(() =>

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Galteren.Utility;
-using Syncfusion.DataSource;
-using Galteren.Interface.ImagePicker;
 using System.Threading.Tasks;
-using Galteren.Interface.Camera;
 using Galteren.ViewModel;
 using Galteren.DataEntities;
 using Galteren.DependencyFacades;
@@ -35,6 +32,9 @@ namespace Galteren
             ToolbarBackButton.OverrideOnBack(this, null, false);
             viewModel = new VisitViewModel(this, v, null);
             BindingContext = viewModel;
+            listview.HeaderTemplate = CreateTasksHeaderTemplate();
+            listview.ItemTemplate = CreateTaskItemTemplate();
+            listview.FooterTemplate = CreatePlaceholderTemplate();
         }
 
         public void AnimateArrive()
@@ -65,6 +65,7 @@ namespace Galteren
         public void OnCheckboxAppear(object sender, EventArgs e)
         {
             CustomCheckbox ccb = (CustomCheckbox)sender;
+            ccbs.Add(ccb);
             UpdateCheckboxToReflectTask(ccb);
         }
         

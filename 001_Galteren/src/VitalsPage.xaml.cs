@@ -8,7 +8,6 @@ using Galteren.DependencyFacades;
 namespace Galteren
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("View\\VitalsPage.xaml")]
     public partial class VitalsPage : InactivitySensitiveContentPage
     {
         /// <summary>

@@ -1,6 +1,4 @@
 using System;
-using Plugin.LocalNotifications;
-using Plugin.LocalNotifications.Abstractions;
 
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using Galteren.DataEntities;
-using Galteren.Toolkit;
 using Galteren.Model.DataEntities;
 
 namespace Galteren.PelneLio

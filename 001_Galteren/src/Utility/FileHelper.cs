@@ -38,10 +38,10 @@ namespace Galteren.Utility
         /// restore
         /// </summary>
         internal static T RetrieveOrNull<T>(string filename,
-            [CallerMemberName] string caller = "")
+            [CallerMemberName] string methodCalled = "")
             where T : class
         {
-            return DeserializeOrNull<T>(FileIO.LoadText(filename), caller);
+            return DeserializeOrNull<T>(FileIO.LoadText(filename), methodCalled);
         }
 
 
@@ -63,10 +63,10 @@ namespace Galteren.Utility
         }
 
         internal static T CryptoRetrieveOrNull<T>(string filename,
-            [CallerMemberName] string caller = "")
+            [CallerMemberName] string methodCalled = "")
             where T : class
         {
-            return DeserializeOrNull<T>(LoadEncryptedText(filename), caller);
+            return DeserializeOrNull<T>(LoadEncryptedText(filename), methodCalled);
         }
 
 

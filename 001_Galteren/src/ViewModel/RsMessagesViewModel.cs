@@ -7,7 +7,6 @@ using Galteren.Model;
 using Galteren.Model.DataEntities;
 using Galteren.PelneLio;
 using Galteren.Utility;
-using Syncfusion.ListView.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

@@ -1,0 +1,78 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Galteren.PelneLio;
+using Galteren.Utility;
+using Xunit;
+using static Galteren.PelneLio.MessageHeader;
+
+// Tests share the process-wide GALTEREN_DATA variable.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Galteren.Tests
+{
+    public class ProtocolTests
+    {
+        static readonly string Dir = Directory.CreateTempSubdirectory().FullName;
+        public ProtocolTests() => Environment.SetEnvironmentVariable("GALTEREN_DATA", Dir);
+
+        [Fact]
+        public void RequestAndReplyCrossASocketPair()
+        {
+            using var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            using var client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            client.Connect(listener.LocalEndpoint);
+            using var server = listener.AcceptSocket();
+            var phone = new CommProtocol(client);
+            var office = new CommProtocol(server);
+
+            var patient = new PatientRequest("Smith", "u", "p", true);
+            phone.WriteCrypticMessage(new ExchangeMessage(MsgType.PatientRequest, patient));
+            Thread.Sleep(200);
+            // 64-byte header, then the IV and the padded cipher text of the compressed JSON
+            Assert.Equal(64 + 16 + (Compression.Compress(JSONUtil.Serialize(patient)).Length / 16 + 1) * 16, server.Available);
+            var request = office.ReadCrypticMessage();
+            Assert.Equal("PATIENTREQ", request.MessageType);
+            Assert.Equal("Smith", JSONUtil.Deserialize<PatientRequest>((string)request.MessageData).LastName);
+
+            office.WriteCrypticMessage(new ExchangeMessage(MsgType.PingResponse, new PingResponse { ServerDateTime = "now" }));
+            var reply = phone.ReadCrypticMessage();
+            Assert.Equal("now", JSONUtil.Deserialize<PingResponse>((string)reply.MessageData).ServerDateTime);
+        }
+
+        [Fact]
+        public async Task ErrorReplyBecomesAppException()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            _ = Task.Run(() =>
+            {
+                while (true)
+                {
+                    using var s = listener.AcceptSocket();
+                    var office = new CommProtocol(s);
+                    office.ReadCrypticMessage();
+                    office.WriteCrypticMessage(new ExchangeMessage(MsgType.ErrorResponse, new ErrorResponse("Report not Created", ErrorResponseType.ERROR)));
+                    try { office.ReadCrypticMessage(); } catch (Exception) { }
+                }
+            });
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
+            var ex = await Assert.ThrowsAsync<AppException>(() => Network.Ping("127.0.0.1", port, "u", "p"));
+            listener.Stop();
+            Assert.Equal("Report not Created", ex.Message);
+            Assert.Equal(ErrorResponseType.ERROR, ErrorResponse.GetExceptionResponseType(ex));
+        }
+
+        [Fact]
+        public void FromSerialFindsEachNameAndRejectsOthers()
+        {
+            foreach (var f in typeof(MsgType).GetFields(BindingFlags.Static | BindingFlags.Public))
+            {
+                var type = (MsgType)f.GetValue(null);
+                Assert.Same(type, MsgType.FromSerial(type.SerialName.PadRight(20)));
+            }
+            Assert.Throws<ArgumentException>(() => MsgType.FromSerial("NOSUCHREQ"));
+        }
+    }
+}
