@@ -394,14 +394,18 @@ namespace GalterenHost
 
         public static void Main(string[] args)
         {
+            // The screen goes to standard output; what the app writes to the console is the phone's log (stderr).
+            var screen = Console.Out;
+            Console.SetOut(Console.Error);
             var phone = Start();
-            Console.WriteLine(phone.Do("wait 0"));
+            screen.WriteLine(phone.Do("wait 0"));
             string line;
             while ((line = Console.ReadLine()) != null)
             {
                 if (string.IsNullOrWhiteSpace(line) || line.TrimStart().StartsWith("#")) continue;
-                Console.WriteLine("> " + line.Trim());
-                Console.WriteLine(phone.Do(line));
+                screen.WriteLine("> " + line.Trim());
+                screen.WriteLine(phone.Do(line));
+                screen.Flush();
                 if (line.Trim() == "quit") return;
             }
             phone.Do("quit");

@@ -2,7 +2,6 @@
 // text (title, toolbar, the visible controls numbered, open alerts, progress, what the device did
 // outside the app) and carries out the typed commands the way a touch screen and keyboard would.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -19,7 +18,6 @@ using Syncfusion.XForms.Buttons;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using SfItemTapped = Syncfusion.ListView.XForms.ItemTappedEventArgs;
 
 namespace GalterenHost
 {
@@ -27,6 +25,11 @@ namespace GalterenHost
     {
         /// <summary>Runs one typed command and returns what it said (if anything) and the screen after it.</summary>
         public string Do(string command)
+        {
+            lock (loop) return DoCommand(command);
+        }
+
+        string DoCommand(string command)
         {
             command = (command ?? "").Trim();
             string said = null;
@@ -63,6 +66,7 @@ namespace GalterenHost
         }
 
         int analyticsPrinted;
+        string notificationsPrinted = "";
 
         string Render()
         {
@@ -96,9 +100,12 @@ namespace GalterenHost
                     sb.AppendLine("analytics: " + name + (props == null || props.Count == 0 ? "" : " {" + string.Join(", ", props.Select(p => p.Key + "=" + p.Value)) + "}"));
                 analyticsPrinted = Analytics.Events.Count;
             }
+            string scheduled;
             lock (CrossLocalNotifications.Pending)
-                foreach (var p in CrossLocalNotifications.Pending.OrderBy(p => p.Value.NotifyTime))
-                    sb.AppendLine("notification #" + p.Key + " at " + p.Value.NotifyTime.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture) + ": " + p.Value.Title + " | " + OneLine(p.Value.Body));
+                scheduled = string.Concat(CrossLocalNotifications.Pending.OrderBy(p => p.Value.NotifyTime).Select(p =>
+                    "notification #" + p.Key + " at " + p.Value.NotifyTime.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture) + ": " + p.Value.Title + " | " + OneLine(p.Value.Body) + "\n"));
+            if (scheduled != notificationsPrinted) sb.Append(scheduled.Length == 0 ? "notifications: none scheduled\n" : scheduled);
+            notificationsPrinted = scheduled;
             return sb.ToString();
         }
 
@@ -108,7 +115,7 @@ namespace GalterenHost
 
         static string OneLine(string s) => (s ?? "").Replace("\r", "").Replace("\n", " / ");
 
-        static string Source(ImageSource s) => s is FileImageSource f ? f.File : s is UriImageSource u ? u.Uri?.ToString() : s == null ? "(none)" : "(" + s.GetType().Name + ")";
+        static string Source(ImageSource s) => s is FileImageSource f && !string.IsNullOrEmpty(f.File) ? f.File : s is UriImageSource u ? u.Uri?.ToString() : s == null || s.IsEmpty ? "(none)" : "(" + s.GetType().Name + ")";
 
         static string LabelText(Label l) => OneLine(l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(sp => sp.Text)) : l.Text);
 
@@ -135,7 +142,7 @@ namespace GalterenHost
                 case InputView iv:
                     var value = iv.Text;
                     if (iv is Entry en && en.IsPassword && !string.IsNullOrEmpty(value)) value = new string('*', value.Length);
-                    Add(iv is Editor ? "editor" : "entry", (string.IsNullOrEmpty(value) ? "(" + iv.Placeholder + ")" : OneLine(value)) + (iv.IsReadOnly ? " (read-only)" : ""));
+                    Add(iv is Editor ? "editor" : "entry", (!string.IsNullOrEmpty(value) ? OneLine(value) : string.IsNullOrEmpty(iv.Placeholder) ? "(empty)" : "(" + iv.Placeholder + ")") + (iv.IsReadOnly ? " (read-only)" : ""));
                     return;
                 case Button b:
                     Add("button", (b is CustomCheckbox c ? (c.IsSelected ? "[x] " : "[ ] ") : "") + OneLine(b.Text));
@@ -180,7 +187,7 @@ namespace GalterenHost
             var row = new Shown { Kind = "row", Indent = indent };
             list.Add(row);
             if (view != null) Walk(view, indent + 1, list, texts);
-            row.Text = "row " + i + ": " + string.Join(" | ", texts);
+            row.Text = "row " + i + (texts.Count > 0 ? ": " + string.Join(" | ", texts) : "");
         }
 
         static bool Tappable(View v) => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
@@ -197,7 +204,7 @@ namespace GalterenHost
                 try
                 {
                     using (var doc = UglyToad.PdfPig.PdfDocument.Open(bytes))
-                        pdfText = doc.NumberOfPages + " pages: " + string.Join(" / ", doc.GetPages().Select(p => "page " + p.Number + ": " + OneLine(p.Text)));
+                        pdfText = doc.NumberOfPages + " pages: " + string.Join(" / ", doc.GetPages().Select(p => "page " + p.Number + ": " + OneLine(UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor.ContentOrderTextExtractor.GetText(p))));
                 }
                 catch (Exception ex) { pdfText = "unreadable document (" + bytes.Length + " bytes): " + ex.Message; }
             }
