@@ -89,6 +89,19 @@ namespace GalterenHost
                     (a.Buttons ?? Enumerable.Empty<string>()).Concat(new[] { a.Destruction, a.Cancel }).Where(b => b != null).ToArray(),
                     b => a.SetResult(b))));
 
+            Load();
+        }
+
+        /// <summary>The phone closes the app and opens it again: the old app sleeps, a new one starts.</summary>
+        public void Restart()
+        {
+            loop.Invoke(() => { Sleep(); Load(); });
+            WaitIdle();
+        }
+
+        /// <summary>LoadApplication(new App()) and the start.</summary>
+        void Load()
+        {
             app = new App();
             app.ModalPushed += (s, e) => SyncPages();
             app.ModalPopped += (s, e) => SyncPages();
@@ -355,7 +368,7 @@ namespace GalterenHost
                 {
                     if (callback()) timer.Change(interval, Timeout.InfiniteTimeSpan);
                     else timer.Dispose();
-                }, true), null, interval, Timeout.InfiniteTimeSpan);
+                }, false), null, interval, Timeout.InfiniteTimeSpan);
             }
         }
 

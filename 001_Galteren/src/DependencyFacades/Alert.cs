@@ -19,16 +19,15 @@ namespace Galteren.DependencyFacades
         private static IList<IDAlert> advancedPromptList = new List<IDAlert>();
 
         /// <summary>
-        /// Each Dismiss should let the awaiting ShowAdvancedPrompt finish and remove its entry. If
-        /// that removal runs synchronously inside the loop, the list changes during enumeration and
-        /// the loop throws.
+        /// Each Dismiss lets the awaiting ShowAdvancedPrompt finish and remove its entry, so the
+        /// loop walks a copy of the list.
         /// </summary>
-        public static void DismissAllAdvancedPrompts()                { foreach (var promptID in advancedPromptList) { promptID.Alert.Dismiss(); } }
+        public static void DismissAllAdvancedPrompts()                { foreach (var promptID in new List<IDAlert>(advancedPromptList)) { promptID.Alert.Dismiss(); } }
         /// <summary>
         /// Throws on a null id. Every alert with a matching id is dismissed, so duplicate ids close
         /// together.
         /// </summary>
-        public static void DismissAdvancedPromptByID(string id)       { foreach (var promptID in advancedPromptList) { if ( id.Equals( promptID.Id) ) { promptID.Alert.Dismiss(); } } }
+        public static void DismissAdvancedPromptByID(string id)       { foreach (var promptID in new List<IDAlert>(advancedPromptList)) { if ( id.Equals( promptID.Id) ) { promptID.Alert.Dismiss(); } } }
 
         public class PromptOptions
         {

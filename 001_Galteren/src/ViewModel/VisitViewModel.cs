@@ -336,12 +336,14 @@ namespace Galteren.ViewModel
         string EvvQuestionsWithoutReasons()
         {
             string rv = "";
-            if (!CurrentVisit.PatientAgreesWithService && string.IsNullOrWhiteSpace(CurrentVisit.PatientAgreesWithServiceReason))
-                rv += "\t" + TelevisitConst.EvvPatientAgreesWithService + "\n";
-            if (!CurrentVisit.PatientAgreesWithTimeOfService && string.IsNullOrWhiteSpace(CurrentVisit.PatientAgreesWithTimeOfServiceReason))
-                rv += "\t" + TelevisitConst.EvvPatientAgreesWithTimeOfService + "\n";
-            if (!CurrentVisit.PatientIsWillingAndAbleToProvideSignature && string.IsNullOrWhiteSpace(CurrentVisit.PatientIsWillingAndAbleToProvideSignatureReason))
-                rv += "\t" + TelevisitConst.EvvPatientIsWillingAndAbleToProvideSignature + "\n";
+            void Add(bool isChecked, string reason, string question)
+            {
+                if (!isChecked && string.IsNullOrWhiteSpace(reason))
+                    rv += (rv == "" ? "\t" : "\n\t") + question;
+            }
+            Add(CurrentVisit.PatientAgreesWithService, CurrentVisit.PatientAgreesWithServiceReason, TelevisitConst.EvvPatientAgreesWithService);
+            Add(CurrentVisit.PatientAgreesWithTimeOfService, CurrentVisit.PatientAgreesWithTimeOfServiceReason, TelevisitConst.EvvPatientAgreesWithTimeOfService);
+            Add(CurrentVisit.PatientIsWillingAndAbleToProvideSignature, CurrentVisit.PatientIsWillingAndAbleToProvideSignatureReason, TelevisitConst.EvvPatientIsWillingAndAbleToProvideSignature);
             return rv;
         }
 

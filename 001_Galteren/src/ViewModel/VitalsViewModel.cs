@@ -726,11 +726,11 @@ namespace Galteren.ViewModel
             tempDegrees = v.Vitals.TempDegrees.ToString();
             // These go through the property setters, so each one saves and raises its change. The
             // color handlers are attached only afterwards, so none of them fire during this setup.
-            TempLocationsIndex = TempLocations.IndexOf(v.Vitals.TempLocation);
-            PulseLocationsIndex = PulseLocations.IndexOf(v.Vitals.PulseLocation);
-            RespirationDifficultiesIndex = RespirationDifficulties.IndexOf(v.Vitals.RespirationDifficulty);
-            BloodPressurePositionsIndex = BloodPressurePositions.IndexOf(v.Vitals.BloodPressurePosition);
-            BloodPressureSidesIndex = BloodPressureSides.IndexOf(v.Vitals.BloodPressureSide);
+            TempLocationsIndex = VitalsData.TempLocations.IndexOf(v.Vitals.TempLocation);
+            PulseLocationsIndex = VitalsData.PulseLocations.IndexOf(v.Vitals.PulseLocation);
+            RespirationDifficultiesIndex = VitalsData.RespirationDifficulties.IndexOf(v.Vitals.RespirationDifficulty);
+            BloodPressurePositionsIndex = VitalsData.BloodPressurePositions.IndexOf(v.Vitals.BloodPressurePosition);
+            BloodPressureSidesIndex = VitalsData.BloodPressureSides.IndexOf(v.Vitals.BloodPressureSide);
 
             // Each color depends on several inputs, so colors are raised again from the change
             // events rather than from every setter.
