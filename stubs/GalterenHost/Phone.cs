@@ -92,10 +92,10 @@ namespace GalterenHost
             Load();
         }
 
-        /// <summary>The phone closes the app and opens it again: the old app sleeps, a new one starts.</summary>
-        public void Restart()
+        /// <summary>The phone closes the app and opens it again: the old app sleeps, whileClosed runs, a new one starts.</summary>
+        public void Restart(Action whileClosed = null)
         {
-            loop.Invoke(() => { Sleep(); Load(); });
+            loop.Invoke(() => { Sleep(); whileClosed?.Invoke(); Load(); });
             WaitIdle();
         }
 

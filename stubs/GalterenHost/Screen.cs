@@ -49,12 +49,25 @@ namespace GalterenHost
                 });
             }
             WaitIdle();
+            loop.Invoke(LayOut);
+            WaitIdle();
             string screen = null;
             loop.Invoke(() => screen = Render());
             return said == null ? screen : said + "\n" + screen;
         }
 
         // ---- the screen ----
+
+        /// <summary>A renderer's layout: each shown page and every view on it gets a size, so SizeChanged fires.</summary>
+        void LayOut()
+        {
+            foreach (var page in VisibleChain.ToList())
+            {
+                page.Layout(new Rectangle(0, 0, 360, 640));
+                foreach (var view in Galteren.Utility.ViewHelpers.GetAllViews(page).ToList())
+                    if (view.Width <= 0) view.Layout(new Rectangle(0, 0, 100, 20));
+            }
+        }
 
         /// <summary>One thing on the screen: a numbered control, or a line of text (a list row).</summary>
         sealed class Shown
