@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Galteren.Tests
 {
+    [Collection("app")]
     public class DataTests
     {
         static readonly string Dir = Directory.CreateTempSubdirectory().FullName;

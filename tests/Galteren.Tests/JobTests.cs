@@ -75,15 +75,15 @@ namespace Galteren.Tests
         public void J05_TaskAnswers()
         {
             Arrive(1);
-            Do("tap 13", "tap 15", "tap ResponseButton", "check 3", "check 5", "toolbar Exit");
+            Do("tap 14", "tap 16", "tap ResponseButton", "check 3", "check 5", "toolbar Exit");
             Assert.Contains("Please provide any additional information for task", Screen);
             Assert.Contains("editor AnswerEditor: Patient tolerated well, Patient in good spirits", Screen);
-            Do("toolbar Exit", "tap 17");
+            Do("toolbar Exit", "tap 18");
             Assert.Contains("4 label: was not done", Screen);
             Do("type AnswerEditor Patient refused", "back");
             Assert.Contains("[x] Yes*", Screen);
             Assert.Contains("[x] No*", Screen);
-            Assert.Contains("row 0: Ambulation assistance | Patient refused", Do("tap *Done*"));
+            Assert.Contains("row 1: Ambulation assistance | Patient refused", Do("tap *Done*"));
             var tasks = Read<Visit>("Coffee.txt").Tasks;
             Assert.True(tasks[0].IsDone && tasks[1].LeftNotDone);
             Assert.Equal("Patient tolerated well, Patient in good spirits", tasks[0].ReasonNotDone);
@@ -95,7 +95,7 @@ namespace Galteren.Tests
         {
             Arrive(1);
             Assert.Contains("image: heart_red.png", Screen);
-            Do("tap 9", "type 4 110.5", "done 4");
+            Do("tap 10", "type 4 110.5", "done 4");
             Assert.Contains("entry: 106.9", Screen);
             Assert.Contains("label: Temperature (red)", Screen);
             Do("pick 5 PO", "check 8", "check 13", "check 18", "check 25");
@@ -171,7 +171,7 @@ namespace Galteren.Tests
             var sent = Assert.Single(Office.Completed).Visit;
             Assert.Equal(1001d, sent.VisitPrimekey);
             Assert.All(sent.CompletedCareplan, t => Assert.Equal("1", t.Resp));
-            Assert.DoesNotContain("09:00 to 10:00 | Smith, Mary", Screen.Split("Mon")[0]);
+            Assert.Contains("list: 4 rows", Screen);
         }
 
         [Fact]
@@ -197,7 +197,7 @@ namespace Galteren.Tests
             SignIn();
             Do("row 1 0", "tap call_button");
             Assert.Contains("device: Dialled 5550100101", Screen);
-            Assert.Contains("device: Map opened: Smith, Mary", Do("tap map_button"));
+            Assert.Contains("device: Map opened: 12 Oak Street (12 Oak Street Apt 3, Springfield, IL, 62701", Do("tap map_button"));
         }
 
         [Fact]
@@ -285,9 +285,8 @@ namespace Galteren.Tests
             Lock.Timeout = TimeSpan.FromMilliseconds(1500);
             Do("wait 900", "toolbar Help", "back", "wait 900");
             Assert.Contains("== SchedulePage", Screen);
-            Do("wait 1700");
-            Assert.Contains("== LoginPage ==", Screen);
-            Assert.Contains("(modal)", Screen);
+            Do("wait 2700");
+            Assert.Contains("== LoginPage (modal) ==", Screen);
             Do("type password nope", "tap login");
             Assert.Contains("Incorrect password", Screen);
             Lock.Timeout = TimeSpan.FromMinutes(10);

@@ -11,6 +11,7 @@ using static Galteren.PelneLio.MessageHeader;
 
 namespace Galteren.Tests
 {
+    [Collection("app")]
     public class ProtocolTests
     {
         static readonly string Dir = Directory.CreateTempSubdirectory().FullName;
