@@ -111,6 +111,7 @@ namespace BackOffice
                 case "SCHEDULEREQ":
                 {
                     var r = JSONUtil.Deserialize<ScheduleRequest>(json);
+                    string stored = "";
                     foreach (RsVisitCompleted v in r.VisitList ?? new List<RsVisitCompleted>())
                     {
                         if (!string.IsNullOrEmpty(v.Guid))
@@ -119,12 +120,12 @@ namespace BackOffice
                             Arrivals.RemoveAll(a => a.Guid == v.Guid);
                         }
                         Completed.Add(new CompletedVisit(aide.Username, v, DateTime.Now));
-                        Print(who + "stored completed visit " + Describe(v));
+                        stored += "stored completed visit " + Describe(v) + "; ";
                     }
                     if (!string.IsNullOrEmpty(r.Log))
                     {
                         Logs.Add(r.Log);
-                        Print(who + "stored log of " + r.Log.Length + " characters");
+                        stored += "stored log of " + r.Log.Length + " characters; ";
                     }
                     List<RsVisit> visits = Week(v => v.Aide == aide.Username).Where(v => !IsCompleted(v)).Select(ToRsVisit).ToList();
                     return Reply(MsgType.ScheduleResponse, new ScheduleResponse
@@ -139,7 +140,7 @@ namespace BackOffice
                         SignResponses = Data.SignResponses,
                         LastRefresh = Now(),
                         VisitList = visits,
-                    }, who + "sent " + visits.Count + " visits");
+                    }, who + stored + "sent " + visits.Count + " visits");
                 }
                 case "ARRIVEREQ":
                 {

@@ -154,10 +154,11 @@ namespace Galteren.ViewModel
 
         public async void OnAppearing()
         {
+            // Filled once, so what was typed survives a visit to the Help or Privacy Policy page.
             var user = GalterenApplication.GlobalModel.User;
-            IP = user.Ip;
-            Port = user.Port;
-            Username = user.Username;
+            IP = IP ?? user.Ip;
+            Port = Port ?? user.Port;
+            Username = Username ?? user.Username;
             Password = string.Empty;
             if (mode == lock_mode)
             {

@@ -153,6 +153,7 @@ namespace Galteren.ViewModel
             if (!await Alert.Prompt("Cancel Visit", "Do you want to cancel this visit? It will appear on your schedule like before.", "Yes", "No"))
                 return;
 
+            ClearAnswers();
             try
             {
                 await VisitCommunication.CancelExchange(CurrentVisit);
@@ -164,7 +165,6 @@ namespace Galteren.ViewModel
                 GalterenApplication.SaveFailedCancel(CurrentVisit);
             }
 
-            ClearAnswers();
             ClearArrival();
             VisitNotifier.EndVisit(CurrentVisit);
             GalterenApplication.GlobalModel.EmptyIncompleteVisit();
@@ -262,13 +262,16 @@ namespace Galteren.ViewModel
         }
 
         /// <summary>
-        /// Signature files are keyed by the Guid, so this runs before ClearArrival.
+        /// Signature files are keyed by the Guid, so this runs before CancelExchange clears it.
         /// </summary>
         void ClearAnswers()
         {
             CurrentVisit.UpdateSignature(null, null);
             CurrentVisit.VoiceSignatureBytes = null;
             CurrentVisit.Comment = "";
+            CurrentVisit.Vitals = new VitalsData();
+            CurrentVisit.PatientAgreesWithService = CurrentVisit.PatientAgreesWithTimeOfService = CurrentVisit.PatientIsWillingAndAbleToProvideSignature = true;
+            CurrentVisit.PatientAgreesWithServiceReason = CurrentVisit.PatientAgreesWithTimeOfServiceReason = CurrentVisit.PatientIsWillingAndAbleToProvideSignatureReason = "";
             foreach (GalterenTask task in CurrentVisit.Tasks)
             {
                 task.ClearTask();
