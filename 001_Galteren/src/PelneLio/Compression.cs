@@ -1,6 +1,7 @@
 using System.IO;
 using System.IO.Compression;
 using System.Text;
+using Galteren.Utility;
 
 namespace Galteren.PelneLio
 {
@@ -11,15 +12,7 @@ namespace Galteren.PelneLio
     {
         public static byte[] Compress(string text)
         {
-            byte[] bytes = Encoding.UTF8.GetBytes(text);
-            using (MemoryStream output = new MemoryStream())
-            {
-                using (GZipStream gzip = new GZipStream(output, CompressionMode.Compress, true))
-                {
-                    gzip.Write(bytes, 0, bytes.Length);
-                }
-                return output.ToArray();
-            }
+            return MobileUtil.Compress(new MemoryStream(Encoding.UTF8.GetBytes(text)));
         }
 
         public static byte[] DeCompress(byte[] data)

@@ -25,13 +25,7 @@ namespace Galteren.Utility
         /// </summary>
         public static Stream Decompress(byte[] data)
         {
-            MemoryStream output = new MemoryStream();
-            using (GZipStream gzip = new GZipStream(new MemoryStream(data), CompressionMode.Decompress))
-            {
-                gzip.CopyTo(output);
-            }
-            output.Position = 0;
-            return output;
+            return new MemoryStream(PelneLio.Compression.DeCompress(data));
         }
     }
 }
