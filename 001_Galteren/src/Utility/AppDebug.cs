@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading.Tasks;
 using System.Reflection;
 
 using Newtonsoft.Json;
@@ -27,10 +28,18 @@ namespace Galteren.Utility
 
             Log(message, 2);
 
+            await EmailLog("GALTEREN Debug Log - Assert Failed", message);
+        }
+
+        /// <summary>
+        /// E-mails the log with the user, the site, the message and the device to the debug address.
+        /// </summary>
+        internal static async Task EmailLog(string subject, string message)
+        {
             GalterenApplication.GlobalModel.GalterenOptions.TryGetValue("RemoteSiteId", out string remoteSiteName);
             var body = GalterenApplication.GlobalModel.User.Name + " " + remoteSiteName + "\n" + message + "\n\n" + MobileDeviceInfo.ConstructMobileDeviceInfo() + "\n" + GetLog();
 
-            await Xamarin.Essentials.Email.ComposeAsync("GALTEREN Debug Log - Assert Failed", body, new string[] { "debuglog@vendor.example" });
+            await Xamarin.Essentials.Email.ComposeAsync(subject, body, new string[] { "debuglog@vendor.example" });
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Galteren.Utility;
 using Galteren.DependencyFacades;
-using Galteren.DataEntities;
 
 namespace Galteren.ViewModel
 {
@@ -44,15 +43,6 @@ namespace Galteren.ViewModel
             await NavigationHelper.Push(new DebugPage());
         }
 
-        /// <summary>
-        /// E-mails the log as AppDebug.Assert composes it, to the same address.
-        /// </summary>
-        private async Task SendLog()
-        {
-            GalterenApplication.GlobalModel.GalterenOptions.TryGetValue("RemoteSiteId", out string remoteSiteName);
-            var body = GalterenApplication.GlobalModel.User.Name + " " + remoteSiteName + "\n\n" + MobileDeviceInfo.ConstructMobileDeviceInfo() + "\n" + AppDebug.GetLog();
-
-            await Xamarin.Essentials.Email.ComposeAsync("GALTEREN Debug Log", body, new string[] { "debuglog@vendor.example" });
-        }
+        private Task SendLog() => AppDebug.EmailLog("GALTEREN Debug Log", "");
     }
 }
