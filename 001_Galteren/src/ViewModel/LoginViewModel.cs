@@ -257,10 +257,9 @@ namespace Galteren.ViewModel
             try
             {
                 await Network.Login(IP, Port, Username, Password);
-                // Sends the completed visits kept on the phone and replaces the model with the reply.
-                var response = await Network.RefreshSchedule(IP, Port, Username, Password);
-                GalterenApplication.UpdateUser(IP, Port, Username, Password, response.Name);
-                GalterenApplication.SaveUser();
+                // Sends the completed visits kept on the phone and replaces the model with the
+                // reply; that updates the user with the reply's name and saves it.
+                await Network.RefreshSchedule(IP, Port, Username, Password);
 
                 Lock.IsEnabled = true;
                 Lock.Touch();
