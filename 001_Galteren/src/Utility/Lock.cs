@@ -11,7 +11,7 @@ namespace Galteren.Utility
         public static bool IsEnabled { get; set; }
 
         /// <summary>
-        /// Idle time before the app locks; tests and the host may shorten it before Start.
+        /// Idle time before the app locks, read at each tick; tests and the host may shorten it.
         /// </summary>
         public static TimeSpan Timeout { get; set; } = TimeSpan.FromMinutes(10);
 
@@ -25,8 +25,7 @@ namespace Galteren.Utility
         public static void Start()
         {
             Touch();
-            var tick = TimeSpan.FromTicks(Math.Min(TimeSpan.FromSeconds(1).Ticks, Math.Max(Timeout.Ticks / 4, TimeSpan.FromMilliseconds(10).Ticks)));
-            Xamarin.Forms.Device.StartTimer(tick, () =>
+            Xamarin.Forms.Device.StartTimer(TimeSpan.FromSeconds(1), () =>
             {
                 if (IsEnabled && DateTime.UtcNow - lastTouch > Timeout)
                 {
