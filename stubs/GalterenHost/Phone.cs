@@ -45,7 +45,6 @@ namespace GalterenHost
         readonly List<string> events = new List<string>();   // printed once on the next screen
         (string Title, string Content)? progress;
         Orientation orientation = Orientation.Portrait;
-        OSAppTheme theme = OSAppTheme.Light;
 
         public static Phone Start()
         {
@@ -244,7 +243,6 @@ namespace GalterenHost
 
         void SetTheme(OSAppTheme t)
         {
-            theme = t;
             Xamarin.Essentials.StandIn.Theme = t == OSAppTheme.Dark ? Xamarin.Essentials.AppTheme.Dark : Xamarin.Essentials.AppTheme.Light;
             app.TriggerThemeChanged(new AppThemeChangedEventArgs(t));
         }
@@ -333,7 +331,7 @@ namespace GalterenHost
             public PlatformServices(Phone phone) { this.phone = phone; }
             public bool IsInvokeRequired => Thread.CurrentThread != phone.loop.Thread;
             public string RuntimePlatform => Device.Android;
-            public OSAppTheme RequestedTheme => phone.theme;
+            public OSAppTheme RequestedTheme => Xamarin.Essentials.StandIn.Theme == Xamarin.Essentials.AppTheme.Dark ? OSAppTheme.Dark : OSAppTheme.Light;
             public void BeginInvokeOnMainThread(Action action) => phone.loop.Enqueue(action, true);
             public Ticker CreateTicker() => new LoopTicker(phone.loop);
             public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();

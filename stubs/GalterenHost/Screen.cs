@@ -304,11 +304,7 @@ namespace GalterenHost
                     ((IElementController)pk).SetValueFromRenderer(Picker.SelectedIndexProperty, index);
                     return null;
                 case "check":
-                    if (e is CustomCheckbox) return Tap(e, name);
-                    if (e is CheckBox cb) { ((IElementController)cb).SetValueFromRenderer(CheckBox.IsCheckedProperty, !cb.IsChecked); return null; }
-                    if (e is SfCheckBox sc) { sc.IsChecked = !sc.IsChecked; return null; }
-                    if (e is Switch sw) { ((IElementController)sw).SetValueFromRenderer(Switch.IsToggledProperty, !sw.IsToggled); return null; }
-                    return "check: '" + name + "' is not a check box";
+                    return e is CustomCheckbox || e is CheckBox || e is SfCheckBox || e is Switch ? Tap(e, name) : "check: '" + name + "' is not a check box";
                 case "row":
                     if (!int.TryParse(arg, out var row)) return "row: give the row number (from 0)";
                     if (e is ListView lv)
@@ -392,13 +388,8 @@ namespace GalterenHost
         {
             switch (e)
             {
-                case Button b:
-                    var bc = (IButtonController)b;
+                case IButtonController bc:
                     bc.SendPressed(); bc.SendReleased(); bc.SendClicked();
-                    return null;
-                case ImageButton ib:
-                    var ic = (IButtonController)ib;
-                    ic.SendPressed(); ic.SendReleased(); ic.SendClicked();
                     return null;
                 case CheckBox cb: ((IElementController)cb).SetValueFromRenderer(CheckBox.IsCheckedProperty, !cb.IsChecked); return null;
                 case SfCheckBox sc: sc.IsChecked = !sc.IsChecked; return null;
