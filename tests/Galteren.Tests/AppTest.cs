@@ -41,7 +41,8 @@ namespace Galteren.Tests
         protected AppTest()
         {
             // Answer what a previous test left open, so no command stays running.
-            for (int i = 0; i < 5 && Regex.IsMatch(Phone.Do("wait 0"), "\n(alert|choose): "); i++) Phone.Do("back");
+            var screen = Phone.Do("wait 0");
+            for (int i = 0; i < 5 && Regex.IsMatch(screen, "\n(alert|choose): "); i++) screen = Phone.Do("back");
             StandIn.GpsOn = StandIn.NetworkOn = true;
             StandIn.Latitude = 39.8; StandIn.Longitude = -89.6;
             StandIn.CameraImagePath = StandIn.MicrophoneWavPath = null;
@@ -95,6 +96,11 @@ namespace Galteren.Tests
         protected void OfficeUp() => Office.Start(Port);
 
         protected string File(string name) => Path.Combine(Dir, name);
+
+        protected static List<(string Title, string Body, DateTime NotifyTime)> Pending()
+        {
+            lock (CrossLocalNotifications.Pending) return CrossLocalNotifications.Pending.Values.ToList();
+        }
 
         protected static T Read<T>(string name) where T : class => FileHelper.CryptoRetrieveOrNull<T>(name);
     }

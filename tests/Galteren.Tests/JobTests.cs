@@ -1,7 +1,6 @@
 using Galteren.DataEntities;
 using Galteren.Utility;
 using Lock = Galteren.Utility.Lock;
-using Plugin.LocalNotifications;
 using Xunit;
 
 namespace Galteren.Tests
@@ -232,8 +231,6 @@ namespace Galteren.Tests
             Assert.Contains("Brown, Henry", Screen);
             Do("back", "tap Payroll Report");
             Assert.Contains("Smith, Mary  1.50 hours / Total: 1.50 hours", Screen);
-            Do("back", "tap Show Messages");
-            Assert.Contains("list: 2 rows", Screen);
         }
 
         [Fact]
@@ -241,6 +238,7 @@ namespace Galteren.Tests
         {
             SignIn();
             Do("toolbar Employee", "tap Show Messages");
+            Assert.Contains("list: 2 rows", Screen);
             Assert.Contains("row 0: Olivia Grant | ", Screen);
             Assert.DoesNotContain("Old note", Screen);
             Do("row 1 0");
@@ -304,11 +302,6 @@ namespace Galteren.Tests
             Do("row 1 0", "tap Arrive");
             var arrived = Model.IncompleteVisit.Arrival;
             Assert.Contains(Pending(), n => n.Title == "Visit is expected to end soon" && n.NotifyTime == arrived.AddHours(1) && n.Body.Contains("Smith, Mary"));
-        }
-
-        static List<(string Title, string Body, DateTime NotifyTime)> Pending()
-        {
-            lock (CrossLocalNotifications.Pending) return CrossLocalNotifications.Pending.Values.ToList();
         }
 
         [Fact]

@@ -30,9 +30,10 @@ namespace Galteren.Tests
 
             var patient = new PatientRequest("Smith", "u", "p", true);
             phone.WriteCrypticMessage(new ExchangeMessage(MsgType.PatientRequest, patient));
-            Thread.Sleep(200);
             // 64-byte header, then the IV and the padded cipher text of the compressed JSON
-            Assert.Equal(64 + 16 + (Compression.Compress(JSONUtil.Serialize(patient)).Length / 16 + 1) * 16, server.Available);
+            var expected = 64 + 16 + (Compression.Compress(JSONUtil.Serialize(patient)).Length / 16 + 1) * 16;
+            SpinWait.SpinUntil(() => server.Available >= expected, 2000);
+            Assert.Equal(expected, server.Available);
             var request = office.ReadCrypticMessage();
             Assert.Equal("PATIENTREQ", request.MessageType);
             Assert.Equal("Smith", JSONUtil.Deserialize<PatientRequest>((string)request.MessageData).LastName);
@@ -45,23 +46,11 @@ namespace Galteren.Tests
         [Fact]
         public async Task ErrorReplyBecomesAppException()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            _ = Task.Run(() =>
-            {
-                while (true)
-                {
-                    using var s = listener.AcceptSocket();
-                    var office = new CommProtocol(s);
-                    office.ReadCrypticMessage();
-                    office.WriteCrypticMessage(new ExchangeMessage(MsgType.ErrorResponse, new ErrorResponse("Report not Created", ErrorResponseType.ERROR)));
-                    try { office.ReadCrypticMessage(); } catch (Exception) { }
-                }
-            });
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
-            var ex = await Assert.ThrowsAsync<AppException>(() => Network.Ping("127.0.0.1", port, "u", "p"));
-            listener.Stop();
-            Assert.Equal("Report not Created", ex.Message);
+            var office = new BackOffice.Office(Path.Combine(AppContext.BaseDirectory, "office.json")) { Print = _ => { } };
+            var port = office.Start(0).ToString();
+            var ex = await Assert.ThrowsAsync<AppException>(() => Network.Login("127.0.0.1", port, "u", "p"));
+            office.Stop();
+            Assert.Equal("Invalid username or password", ex.Message);
             Assert.Equal(ErrorResponseType.ERROR, ErrorResponse.GetExceptionResponseType(ex));
         }
 

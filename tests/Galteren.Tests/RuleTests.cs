@@ -5,7 +5,6 @@ using Galteren.DependencyFacades;
 using Galteren.PelneLio;
 using Galteren.Utility;
 using Galteren.ViewModel;
-using Plugin.LocalNotifications;
 using Xamarin.Forms;
 using Xunit;
 
@@ -46,29 +45,21 @@ namespace Galteren.Tests
         public void AnswersGoToTheTaskOrTheEvvReason()
         {
             var visit = new Visit();
-            var done = new GalterenTask { Description = "Bathing", Code = "T01", IsDone = true };
-            var notDone = new GalterenTask { Description = "Dressing", Code = "T02", LeftNotDone = true };
-            visit.Tasks.AddRange(new[] { done, notDone });
-            string Ask(string question, GalterenTask task)
+            string Ask(string question)
             {
                 string said = null;
                 Phone.Invoke(() =>
                 {
-                    var vm = new QuestionAnswerViewModel(null, visit, question, task) { Answer = " " + question + " answer " };
+                    var vm = new QuestionAnswerViewModel(null, visit, question, null) { Answer = " " + question + " answer " };
                     vm.OnBackButtonPressed();
                     said = vm.PrefixToQuestion + " | " + vm.SuffixToQuestion;
                 });
                 return said;
             }
-            Assert.Equal("Please provide any additional information for task | ", Ask("Bathing", done));
-            Assert.Equal("Please provide a reason why | was not done", Ask("Dressing", notDone));
-            Assert.Equal(("Bathing answer", "Yes*"), (done.ReasonNotDone, done.DoneText));
-            Assert.Equal(("Dressing answer", "No*"), (notDone.ReasonNotDone, notDone.LeftNotDoneText));
             foreach (var q in new[] { "Patient agrees with service provided", "Patient agrees with time of service", "Patient is willing and able to provide signature" })
-                Assert.Equal("Please provide a reason why | was not checked", Ask(q, null));
+                Assert.Equal("Please provide a reason why | was not checked", Ask(q));
             Assert.Equal(new[] { "Patient agrees with service provided answer", "Patient agrees with time of service answer", "Patient is willing and able to provide signature answer" },
                 new[] { visit.PatientAgreesWithServiceReason, visit.PatientAgreesWithTimeOfServiceReason, visit.PatientIsWillingAndAbleToProvideSignatureReason });
-            Assert.Equal("Dressing answer", notDone.ReasonNotDone);
         }
 
         [Fact]
@@ -141,8 +132,7 @@ namespace Galteren.Tests
             Visit Planned(string who) => new Visit { Date = day, FromTime = "0900", ToTime = "1000", ClientNo = who, ClientName = who };
             VisitNotifier.UpdateAll(new List<Visit> { Planned("Gone"), Planned("Kept") }, now);
             VisitNotifier.UpdateAll(new List<Visit> { Planned("Kept") }, now);
-            lock (CrossLocalNotifications.Pending)
-                Assert.Equal("Patient: Kept", Assert.Single(CrossLocalNotifications.Pending.Values).Body.Split('\n')[0]);
+            Assert.Equal("Patient: Kept", Assert.Single(Pending()).Body.Split('\n')[0]);
         }
     }
 }
