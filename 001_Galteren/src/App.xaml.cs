@@ -24,13 +24,16 @@ namespace Galteren
                 // rebuild the resources.
                 if (appTheme.Equals(AppTheme.Dark)) return;
                 appTheme = AppTheme.Dark;
-                Current.Resources = new ResourceDictionaries.DarkTheme();
+                // Swapped inside App.xaml's dictionary, so its styles stay in force.
+                Current.Resources.MergedDictionaries.Clear();
+                Current.Resources.MergedDictionaries.Add(new ResourceDictionaries.DarkTheme());
             }
             else
             {
                 if (appTheme.Equals(AppTheme.Light)) return;
                 appTheme = AppTheme.Light;
-                Current.Resources = new ResourceDictionaries.LightTheme();
+                Current.Resources.MergedDictionaries.Clear();
+                Current.Resources.MergedDictionaries.Add(new ResourceDictionaries.LightTheme());
             }
         }
 
@@ -46,10 +49,12 @@ namespace Galteren
 
         public App()
         {
-            ApplyTheme();
             Xamarin.Forms.Application.Current.RequestedThemeChanged += Current_RequestedThemeChanged;
 
             InitializeComponent();
+            // A new App has App.xaml's dictionary alone, so it loads the theme whatever the last one was.
+            appTheme = AppTheme.Unspecified;
+            ApplyTheme();
             Toolkit.Toolkit.Init();
             // Skips user loading and the login page in the XAML designer.
             if (DesignMode.IsDesignModeEnabled == false)

@@ -127,7 +127,7 @@ namespace BackOffice
                         Logs.Add(r.Log);
                         stored += "stored log of " + r.Log.Length + " characters; ";
                     }
-                    List<RsVisit> visits = Week(v => v.Aide == aide.Username).Where(v => !IsCompleted(v)).Select(ToRsVisit).ToList();
+                    List<RsVisit> visits = Week(v => v.Aide == aide.Username).Where(v => !IsCompleted(v) && !IsUnderWay(v)).Select(ToRsVisit).ToList();
                     return Reply(MsgType.ScheduleResponse, new ScheduleResponse
                     {
                         Name = aide.Name,
@@ -291,6 +291,8 @@ namespace BackOffice
             Data.Visits.Where(v => v.Day >= 0 && v.Day <= 6 && which(v)).OrderBy(v => v.Day).ThenBy(v => v.From);
 
         bool IsCompleted(ScheduledVisit v) => Completed.Any(c => c.Visit.VisitPrimekey == v.VisitPrimekey);
+        /// <summary>Arrived and neither completed nor cancelled: the phone holds it.</summary>
+        bool IsUnderWay(ScheduledVisit v) => Arrivals.Any(a => a.VisitPrimekey == v.VisitPrimekey);
         string Done(ScheduledVisit v) => IsCompleted(v) ? "  (completed)" : "";
         Client ClientOf(ScheduledVisit v) => Data.Clients.Find(c => c.ClientNo == v.ClientNo);
         Aide AideOf(ScheduledVisit v) => Data.Aides.Find(a => a.Username == v.Aide);

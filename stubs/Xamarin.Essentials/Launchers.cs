@@ -1,4 +1,5 @@
 // Stand-in for Xamarin.Essentials Email, Map and PhoneDialer: the phone's other apps; each call is reported through StandIn.DeviceAction.
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -49,6 +50,11 @@ namespace Xamarin.Essentials
 
     public static class PhoneDialer
     {
-        public static void Open(string number) => StandIn.Report($"Dialled {number}");
+        public static void Open(string number)
+        {
+            if (string.IsNullOrWhiteSpace(number))
+                throw new ArgumentNullException(nameof(number));
+            StandIn.Report($"Dialled {number}");
+        }
     }
 }

@@ -19,6 +19,7 @@ namespace Galteren.Tests
             Assert.Contains("== SchedulePage: Ann Walker ==", SignIn());
             Assert.Equal("aide1", Read<GalterenUser>("PeanutButter.txt").Username);
             Do("back");
+            Assert.False(Lock.IsEnabled);
             Assert.DoesNotContain("entry ip", Screen);
             Assert.Contains("entry ip: 127.0.0.1", Do("toolbar Network Settings"));
         }
@@ -146,7 +147,7 @@ namespace Galteren.Tests
             Do("wait 400", "back");
             Assert.Contains("[*Voice Signature*]", Screen);
             Assert.NotEmpty(Model.IncompleteVisit.VoiceSignatureBytes);
-            Do("toolbar *Voice Signature*", "tap DeleteButton", "back");
+            Do("toolbar *Voice Signature*", "tap RecordButton", "tap DeleteButton", "back");
             Assert.Contains("[Voice Signature]", Screen);
             Assert.Empty(Read<Visit>("Coffee.txt").VoiceSignatureBytes);
         }
@@ -197,6 +198,8 @@ namespace Galteren.Tests
             Do("row 1 0", "tap call_button");
             Assert.Contains("device: Dialled 5550100101", Screen);
             Assert.Contains("device: Map opened: 12 Oak Street (12 Oak Street Apt 3, Springfield, IL, 62701", Do("tap map_button"));
+            Model.Scheduled.Visits[0].ClientPhone1 = " ";
+            Assert.Contains("The patient's phone number could not be called.", Do("tap call_button"));
         }
 
         [Fact]
@@ -205,7 +208,11 @@ namespace Galteren.Tests
             var photo = File("photo.png");
             System.IO.File.WriteAllBytes(photo, new byte[] { 0x89, 0x50, 0x4e, 0x47, 1, 2, 3 });
             SignIn();
-            Do("row 1 0", "toolbar Patient", "tap Face Sheet");
+            Do("row 1 0", "toolbar Patient");
+            OfficeDown();
+            Assert.Contains("Problem retrieving Client Face sheet; try again later.", Do("tap Face Sheet"));
+            OfficeUp();
+            Do("tap Face Sheet");
             Assert.Contains("page 1: Client Face Sheet / Name: Smith, Mary", Screen);
             Do("back", "tap Schedule");
             Assert.Contains("Client Schedule: Smith, Mary", Screen);
@@ -285,6 +292,8 @@ namespace Galteren.Tests
             Assert.Contains("== SchedulePage", Screen);
             Do("wait 2700");
             Assert.Contains("== LoginPage (modal) ==", Screen);
+            Assert.Contains("== HelpPage: Help (modal) ==", Do("toolbar Help"));
+            Assert.Contains("== LoginPage (modal) ==", Do("back"));
             Do("type password nope", "tap login");
             Assert.Contains("Incorrect password", Screen);
             Lock.Timeout = TimeSpan.FromMinutes(10);
@@ -329,6 +338,7 @@ namespace Galteren.Tests
             Assert.Contains("label: Smith, Mary", Screen);
             Assert.Contains("button arrive: Arrived", Screen);
             Assert.Contains("11 button: [x] Yes", Screen);
+            Assert.Contains("list: 5 rows", Do("toolbar Cancel", "alert Yes"));
         }
 
         internal static void WriteWav(string path, int samples = 2400)

@@ -63,6 +63,25 @@ namespace Galteren.Tests
         }
 
         [Fact]
+        public void ThemeColoursComeWithAppXamlsStyles()
+        {
+            (Color, Color) Colours()
+            {
+                var colours = (Color.Default, Color.Default);
+                Phone.Invoke(() =>
+                {
+                    var page = (ContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
+                    colours = (page.BackgroundColor, page.FindByName<Label>("ip_label").TextColor);
+                });
+                return colours;
+            }
+            Assert.Equal((Color.White, Color.Black), Colours());
+            Do("theme dark");
+            Assert.Equal((Color.FromHex("#121212"), Color.White), Colours());
+            Do("theme light");
+        }
+
+        [Fact]
         public void ASecondTapIsDroppedWhileACommandRuns()
         {
             var gate = new TaskCompletionSource();

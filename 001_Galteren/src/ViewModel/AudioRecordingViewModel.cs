@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Galteren.DataEntities;
@@ -68,7 +69,8 @@ namespace Galteren.ViewModel
         }
         private void SaveVoiceToVisit()
         {
-            if (!String.IsNullOrEmpty(recorder.GetAudioFilePath()))
+            // A take deleted on the page has no file left, so it is not saved again.
+            if (File.Exists(recorder.GetAudioFilePath()))
             {
                 // The stream is fetched again on the next lines, so this call's result is not
                 // used.
@@ -97,6 +99,8 @@ namespace Galteren.ViewModel
             // nothing.
             currentVisit.AudioFilePath = "";
             currentVisit.VoiceSignatureBytes = new byte[0];
+            if (File.Exists(recorder.GetAudioFilePath()))
+                File.Delete(recorder.GetAudioFilePath());
 
             GalterenApplication.SaveIncompleteVisit();
         }

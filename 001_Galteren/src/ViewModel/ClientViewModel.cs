@@ -81,14 +81,18 @@ namespace Galteren.ViewModel
             ErrorText = "";
             ProgressDialogue.Show("Retrieving Client Face Sheet", "Please Wait...");
             GalterenFormResponse rsp = null;
-            // No catch here, so a network failure propagates out of the command after the dialog
-            // is dismissed.
             try
             {
                 var curUser = GalterenApplication.GlobalModel.User;
                 // The report key is the office code, client number and admit number joined with no
                 // separator.
                 rsp = await Network.GetMobileForm(curUser.Ip, curUser.Port, curUser.Username, curUser.Password, "ReportForms.FaceSheet", "DrawBinary", currentVisit.OffCode + currentVisit.ClientNo + currentVisit.AdmitNo);
+            }
+            catch (Exception e)
+            {
+                // Any failure becomes one generic message, which also blocks the viewer below.
+                ErrorText = "Problem retrieving Client Face sheet; try again later.";
+                AppDebug.LogException(e);
             }
             finally
             {

@@ -167,6 +167,8 @@ namespace Galteren.ViewModel
             }
             else
             {
+                // Back on the sign-in page, the lock stays off until the next sign-in.
+                Lock.IsEnabled = false;
                 NotLocked = true;
                 ConfigVis = string.IsNullOrEmpty(IP) || string.IsNullOrEmpty(Port);
             }
@@ -222,15 +224,21 @@ namespace Galteren.ViewModel
 
         private async Task OnHelpClicked()
         {
-            await NavigationHelper.Push(new HelpPage(HelpStrings.LoginHelp, "LoginHelp", "Help"));
+            await Show(new HelpPage(HelpStrings.LoginHelp, "LoginHelp", "Help"));
         }
 
         public ICommand PolicyCommand => new ExclusiveCommand(OnPolicyClicked);
 
         private async Task OnPolicyClicked()
         {
-            await NavigationHelper.Push(new HelpPage(HelpStrings.PrivacyPolicy, "PrivacyPolicy", "Privacy Policy"));
+            await Show(new HelpPage(HelpStrings.PrivacyPolicy, "PrivacyPolicy", "Privacy Policy"));
         }
+
+        /// <summary>
+        /// The lock screen is modal, so its pages open above it; the sign-in page pushes them.
+        /// </summary>
+        private Task Show(Xamarin.Forms.Page page) =>
+            mode == lock_mode ? ViewPage.Navigation.PushModalAsync(page) : NavigationHelper.Push(page);
 
         public ICommand LoginCommand => new ExclusiveCommand(OnLoginClicked);
 
