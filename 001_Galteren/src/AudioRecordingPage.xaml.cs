@@ -5,6 +5,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Galteren.DataEntities;
+using Galteren.Toolkit;
 using Galteren.Utility;
 using Galteren.DependencyFacades;
 using Galteren.ViewModel;

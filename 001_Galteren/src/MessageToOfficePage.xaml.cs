@@ -1,5 +1,6 @@
 using Galteren.Model.DataEntities;
 using Galteren.PelneLio;
+using Galteren.Toolkit;
 using Galteren.ViewModel;
 using Microsoft.AppCenter.Analytics;
 using System.Collections.Generic;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Galteren.Model.DataEntities;
+using Galteren.Toolkit;
 using Galteren.ViewModel;
 using Microsoft.AppCenter.Analytics;
 using Xamarin.Forms;

@@ -1,4 +1,5 @@
 using Galteren.DependencyFacades;
+using Galteren.Utility.CustomControls;
 using Galteren.ViewModel;
 using System;
 using Xamarin.Forms;

@@ -1,7 +1,9 @@
+using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Galteren.Utility;
+using Galteren.Utility.CustomControls;
 
 namespace Galteren
 {

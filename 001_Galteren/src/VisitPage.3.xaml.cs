@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Xamarin.Forms;
+using Microsoft.AppCenter.Analytics;
 using Galteren;
 using Xamarin.Forms.Xaml;
 

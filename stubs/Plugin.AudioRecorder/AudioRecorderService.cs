@@ -9,9 +9,6 @@ namespace Plugin.AudioRecorder
 {
     public class AudioStreamDetails
     {
-        public int SampleRate { get; set; }
-        public int ChannelCount { get; set; }
-        public int BitsPerSample { get; set; }
     }
 
     public class AudioRecorderService
@@ -41,7 +38,7 @@ namespace Plugin.AudioRecorder
                 FilePath = Path.Combine(Path.GetTempPath(), "ARS_recording.wav");
             var mic = StandIn.MicrophoneWavPath;
             var input = string.IsNullOrEmpty(mic) ? null : Wav.ReadMono(mic, PreferredSampleRate);
-            AudioStreamDetails = new AudioStreamDetails { SampleRate = PreferredSampleRate, ChannelCount = 1, BitsPerSample = 16 };
+            AudioStreamDetails = new AudioStreamDetails();
             var done = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
             stop = false;
             keepResult = true;

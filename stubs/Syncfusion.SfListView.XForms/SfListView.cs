@@ -13,9 +13,6 @@ namespace Syncfusion.ListView.XForms
 
     public class ItemTappedEventArgs : EventArgs
     {
-        public ItemTappedEventArgs(object itemData, int position) { ItemData = itemData; Position = position; }
-        public object ItemData { get; }
-        public int Position { get; }
     }
 
     /// <summary>
@@ -51,7 +48,6 @@ namespace Syncfusion.ListView.XForms
         public IReadOnlyList<View> ItemViews => itemViews;
 
         readonly List<View> itemViews = new List<View>();
-        readonly List<object> items = new List<object>();
 
         public SfListView()
         {
@@ -61,7 +57,7 @@ namespace Syncfusion.ListView.XForms
         /// <summary>The host's tap on row n (0-based, items only).</summary>
         public void TapItem(int index)
         {
-            ItemTapped?.Invoke(this, new ItemTappedEventArgs(items[index], index));
+            ItemTapped?.Invoke(this, new ItemTappedEventArgs());
         }
 
         static void OnItemsSourceChanged(BindableObject bindable, object oldValue, object newValue)
@@ -82,7 +78,6 @@ namespace Syncfusion.ListView.XForms
         {
             Children.Clear();
             itemViews.Clear();
-            items.Clear();
             HeaderView = HeaderTemplate?.CreateContent() as View;
             if (HeaderView != null)
                 Children.Add(HeaderView);
@@ -93,7 +88,6 @@ namespace Syncfusion.ListView.XForms
                     if (!(ItemTemplate.CreateContent() is View view))
                         continue;
                     view.BindingContext = item;
-                    items.Add(item);
                     itemViews.Add(view);
                     Children.Add(view);
                 }

@@ -61,7 +61,6 @@ namespace Xamarin.Essentials
     {
         public FileResult(string fullPath) { FullPath = fullPath; }
         public string FullPath { get; }
-        public string FileName => Path.GetFileName(FullPath);
         public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(File.OpenRead(FullPath));
     }
 

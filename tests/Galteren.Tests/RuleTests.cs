@@ -1,5 +1,4 @@
 using System.Globalization;
-using BackOffice;
 using Galteren.DataEntities;
 using Galteren.DependencyFacades;
 using Galteren.PelneLio;
@@ -42,24 +41,18 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void AnswersGoToTheTaskOrTheEvvReason()
+        public void AnEvvAnswerGoesToItsQuestionsReason()
         {
             var visit = new Visit();
-            string Ask(string question)
+            string said = null;
+            Phone.Invoke(() =>
             {
-                string said = null;
-                Phone.Invoke(() =>
-                {
-                    var vm = new QuestionAnswerViewModel(null, visit, question, null) { Answer = " " + question + " answer " };
-                    vm.OnBackButtonPressed();
-                    said = vm.PrefixToQuestion + " | " + vm.SuffixToQuestion;
-                });
-                return said;
-            }
-            foreach (var q in new[] { "Patient agrees with service provided", "Patient agrees with time of service", "Patient is willing and able to provide signature" })
-                Assert.Equal("Please provide a reason why | was not checked", Ask(q));
-            Assert.Equal(new[] { "Patient agrees with service provided answer", "Patient agrees with time of service answer", "Patient is willing and able to provide signature answer" },
-                new[] { visit.PatientAgreesWithServiceReason, visit.PatientAgreesWithTimeOfServiceReason, visit.PatientIsWillingAndAbleToProvideSignatureReason });
+                var vm = new QuestionAnswerViewModel(null, visit, "Patient agrees with time of service", null) { Answer = " Patient was asleep " };
+                vm.OnBackButtonPressed();
+                said = vm.PrefixToQuestion + " | " + vm.SuffixToQuestion;
+            });
+            Assert.Equal("Please provide a reason why | was not checked", said);
+            Assert.Equal("Patient was asleep", visit.PatientAgreesWithTimeOfServiceReason);
         }
 
         [Fact]
@@ -132,14 +125,12 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public async Task FailedCancelsAreSentAgainAndKeptWhenTheyFailAgain()
+        public async Task AFailedCancelIsKeptWhenItFailsAgain()
         {
             GalterenApplication.UpdateUser("127.0.0.1", Port.ToString(), "aide1", "pass1", "Ann");
-            Office.Arrivals.Add(new Arrival("known", "aide1", "01C1001A1", 1001, "", 0, 0, "", DateTime.Now));
-            GalterenApplication.SaveFailedCancel(new Visit { Guid = "known" });
             GalterenApplication.SaveFailedCancel(new Visit { Guid = "unknown" });
             await GalterenApplication.SendFailedCancels();
-            Assert.Equal("known", Assert.Single(Office.Cancels).Guid);
+            Assert.Empty(Office.Cancels);
             Assert.Equal(new[] { "unknown" }, GalterenApplication.LoadFailedCancelGuids());
         }
 

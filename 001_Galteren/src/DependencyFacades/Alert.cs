@@ -27,7 +27,7 @@ namespace Galteren.DependencyFacades
         /// Throws on a null id. Every alert with a matching id is dismissed, so duplicate ids close
         /// together.
         /// </summary>
-        public static void DismissAdvancedPromptByID(string id)       { foreach (var promptID in new List<IDAlert>(advancedPromptList)) { if ( id.Equals( promptID.Id) ) { promptID.Alert.Dismiss(); } } }
+        public static void DismissAdvancedPromptByID(string id)       { foreach (var promptID in advancedPromptList) { if ( id.Equals( promptID.Id) ) { promptID.Alert.Dismiss(); } } }
 
         public class PromptOptions
         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using Galteren.DataEntities;
+using Galteren.Toolkit;
 using Galteren.Model.DataEntities;
 
 namespace Galteren.PelneLio

@@ -14,8 +14,6 @@ namespace Galteren.PelneLio
         public string Password { get; set; }
         public bool FromMobileApp { get; set; }
 
-        public CredentialRequest() { }
-
         public CredentialRequest(string username, string password, bool fromMobileApp)
         {
             Username = username;
@@ -35,8 +33,6 @@ namespace Galteren.PelneLio
         /// </summary>
         public string Log { get; set; }
 
-        public ScheduleRequest() { }
-
         public ScheduleRequest(List<RsVisitCompleted> visitList, string username, string password, bool fromMobileApp, string log)
             : base(username, password, fromMobileApp)
         {
@@ -49,8 +45,6 @@ namespace Galteren.PelneLio
     {
         public RsVisitArrive VisitArrive { get; set; }
 
-        public ArriveRequest() { }
-
         public ArriveRequest(RsVisitArrive visitArrive, string username, string password, bool fromMobileApp)
             : base(username, password, fromMobileApp)
         {
@@ -62,8 +56,6 @@ namespace Galteren.PelneLio
     {
         public string Guid { get; set; }
 
-        public CancelVisitRequest() { }
-
         public CancelVisitRequest(string guid, string username, string password, bool fromMobileApp)
             : base(username, password, fromMobileApp)
         {
@@ -73,8 +65,6 @@ namespace Galteren.PelneLio
 
     public class LoginRequest : CredentialRequest
     {
-        public LoginRequest() { }
-
         public LoginRequest(string username, string password, bool fromMobileApp)
             : base(username, password, fromMobileApp) { }
     }
@@ -82,8 +72,6 @@ namespace Galteren.PelneLio
     public class PatientRequest : CredentialRequest
     {
         public string LastName { get; set; }
-
-        public PatientRequest() { }
 
         public PatientRequest(string lastName, string username, string password, bool fromMobileApp)
             : base(username, password, fromMobileApp)
@@ -97,8 +85,6 @@ namespace Galteren.PelneLio
         public string FileName { get; set; }
         public string MethodName { get; set; }
         public string ClientKey { get; set; }
-
-        public GalterenFormRequest() { }
 
         public GalterenFormRequest(string fileName, string methodName, string clientKey, string username, string password, bool fromMobileApp)
             : base(username, password, fromMobileApp)
@@ -114,8 +100,6 @@ namespace Galteren.PelneLio
         public string FileName { get; set; }
         public string MethodName { get; set; }
         public string ClientKey { get; set; }
-
-        public GalterenReportRequest() { }
 
         public GalterenReportRequest(string fileName, string methodName, string clientKey, string username, string password, bool fromMobileApp)
             : base(username, password, fromMobileApp)
@@ -135,8 +119,6 @@ namespace Galteren.PelneLio
 
     public class GALTERENMessageRecipientListRequest : CredentialRequest
     {
-        public GALTERENMessageRecipientListRequest() { }
-
         public GALTERENMessageRecipientListRequest(string username, string password, bool fromMobileApp)
             : base(username, password, fromMobileApp) { }
     }
@@ -151,8 +133,6 @@ namespace Galteren.PelneLio
         /// </summary>
         public Guid SourceGuid { get; set; }
 
-        public GALTERENSendRSMessageRequest() { }
-
         public GALTERENSendRSMessageRequest(List<NameDto> recipientList, string subjectText, string messageText, Guid sourceGuid,
             string username, string password, bool fromMobileApp)
             : base(username, password, fromMobileApp)
@@ -166,8 +146,6 @@ namespace Galteren.PelneLio
 
     public class GALTERENGetRSMessagesRequest : CredentialRequest
     {
-        public GALTERENGetRSMessagesRequest() { }
-
         public GALTERENGetRSMessagesRequest(string username, string password, bool fromMobileApp)
             : base(username, password, fromMobileApp) { }
     }
@@ -176,8 +154,6 @@ namespace Galteren.PelneLio
     {
         public bool EmpAgrees { get; set; }
         public string Protocol { get; set; }
-
-        public SafetyAttestationRequest() { }
 
         public SafetyAttestationRequest(bool empAgrees, string protocol, string username, string password, bool fromMobileApp)
             : base(username, password, fromMobileApp)
@@ -195,8 +171,6 @@ namespace Galteren.PelneLio
         public string DateTimeStr { get; set; }
         public byte[] Photo { get; set; }
 
-        public SendPhotoRequest() { }
-
         public SendPhotoRequest(string clientKey, string title, string noteType, string dateTimeStr, byte[] photo,
             string username, string password, bool fromMobileApp)
             : base(username, password, fromMobileApp)
@@ -212,8 +186,6 @@ namespace Galteren.PelneLio
     public class GALTERENOpenedRSMessagesRequest : CredentialRequest
     {
         public List<Guid> MessageGuids { get; set; }
-
-        public GALTERENOpenedRSMessagesRequest() { }
 
         public GALTERENOpenedRSMessagesRequest(List<Guid> messageGuids, string username, string password, bool fromMobileApp)
             : base(username, password, fromMobileApp)

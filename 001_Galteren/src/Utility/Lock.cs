@@ -11,7 +11,7 @@ namespace Galteren.Utility
         public static bool IsEnabled { get; set; }
 
         /// <summary>
-        /// Idle time before the app locks, read at each tick; tests and the host may shorten it.
+        /// Idle time before the app locks, read at each tick; tests may shorten it.
         /// </summary>
         public static TimeSpan Timeout { get; set; } = TimeSpan.FromMinutes(10);
 

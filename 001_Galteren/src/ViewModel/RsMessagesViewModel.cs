@@ -7,6 +7,7 @@ using Galteren.Model;
 using Galteren.Model.DataEntities;
 using Galteren.PelneLio;
 using Galteren.Utility;
+using Syncfusion.ListView.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

@@ -30,11 +30,11 @@ namespace Galteren.ViewModel
 
         #region State
 
-        bool Arrived => !string.IsNullOrEmpty(CurrentVisit.ArrivalTime);
+        private bool Arrived => !string.IsNullOrEmpty(CurrentVisit.ArrivalTime);
 
-        bool InProgress => Arrived && string.IsNullOrEmpty(CurrentVisit.DepartureTime);
+        private bool InProgress => Arrived && string.IsNullOrEmpty(CurrentVisit.DepartureTime);
 
-        bool IsForToday => !ScheduleDecorator.IsScheduled(CurrentVisit)
+        private bool IsForToday => !ScheduleDecorator.IsScheduled(CurrentVisit)
             || (DateTime.TryParse(CurrentVisit.Date, out DateTime date) && date.Date == DateTime.Today);
 
         #endregion
@@ -74,7 +74,7 @@ namespace Galteren.ViewModel
         public string CommentButtonLabel => string.IsNullOrWhiteSpace(CurrentVisit.CarePlanComment)
             ? "Comment" : "*Comment*";
 
-        void UpdateLabels()
+        private void UpdateLabels()
         {
             foreach (string name in new[] { nameof(DateText), nameof(BackText), nameof(ArriveText), nameof(OptionControlsVisible),
                 nameof(CarePlanEnabled), nameof(VitalsImageSource), nameof(DoneLabel), nameof(CommentButtonLabel) })
@@ -177,7 +177,7 @@ namespace Galteren.ViewModel
 
         public ICommand ArriveCommand => new ExclusiveCommand(OnArriveClicked);
 
-        async Task OnArriveClicked()
+        private async Task OnArriveClicked()
         {
             if (Arrived)
                 return;
@@ -239,7 +239,7 @@ namespace Galteren.ViewModel
         /// <summary>
         /// Null when the position cannot be had (GPS off or no permission).
         /// </summary>
-        static async Task<Location> GetLocation()
+        private static async Task<Location> GetLocation()
         {
             try
             {
@@ -252,7 +252,7 @@ namespace Galteren.ViewModel
             }
         }
 
-        void ClearArrival()
+        private void ClearArrival()
         {
             CurrentVisit.Guid = "";
             CurrentVisit.Arrival = default(DateTime);
@@ -264,7 +264,7 @@ namespace Galteren.ViewModel
         /// <summary>
         /// Signature files are keyed by the Guid, so this runs before CancelExchange clears it.
         /// </summary>
-        void ClearAnswers()
+        private void ClearAnswers()
         {
             CurrentVisit.UpdateSignature(null, null);
             CurrentVisit.VoiceSignatureBytes = null;
@@ -286,7 +286,7 @@ namespace Galteren.ViewModel
 
         public ICommand DepartCommand => new ExclusiveCommand(OnDepartClicked);
 
-        async Task OnDepartClicked()
+        private async Task OnDepartClicked()
         {
             if (!InProgress)
             {
@@ -326,7 +326,7 @@ namespace Galteren.ViewModel
             await Depart(false);
         }
 
-        bool ReasonsRequired
+        private bool ReasonsRequired
         {
             get
             {
@@ -336,7 +336,7 @@ namespace Galteren.ViewModel
             }
         }
 
-        string EvvQuestionsWithoutReasons()
+        private string EvvQuestionsWithoutReasons()
         {
             string rv = "";
             void Add(bool isChecked, string reason, string question)
@@ -353,7 +353,7 @@ namespace Galteren.ViewModel
         /// <summary>
         /// An automatic departure goes ahead without a GPS position.
         /// </summary>
-        async Task Depart(bool automatic)
+        private async Task Depart(bool automatic)
         {
             Location location = await GetLocation();
             if (location == null && !automatic)
@@ -403,7 +403,7 @@ namespace Galteren.ViewModel
 
         // The page re-syncs the boxes to the tasks, so a call with the state the task already has
         // changes nothing.
-        void OnDoneSelectChanged(CustomCheckbox.SelectChangedObject o)
+        private void OnDoneSelectChanged(CustomCheckbox.SelectChangedObject o)
         {
             if (!(o.CommandParameter is GalterenTask task))
                 return;
@@ -423,7 +423,7 @@ namespace Galteren.ViewModel
             SaveAnswer();
         }
 
-        async void OnNotDoneSelectChanged(CustomCheckbox.SelectChangedObject o)
+        private async void OnNotDoneSelectChanged(CustomCheckbox.SelectChangedObject o)
         {
             if (!(o.CommandParameter is GalterenTask task))
                 return;
@@ -445,13 +445,13 @@ namespace Galteren.ViewModel
             }
         }
 
-        async void OnAddReason(CustomCheckbox.SelectChangedObject o)
+        private async void OnAddReason(CustomCheckbox.SelectChangedObject o)
         {
             if (o.Selected && o.CommandParameter is GalterenTask task)
                 await NavigationHelper.Push(new QuestionAnswerPage(CurrentVisit, task.Description, task));
         }
 
-        void SaveAnswer()
+        private void SaveAnswer()
         {
             GalterenApplication.SaveIncompleteVisit();
             OnPropertyChanged(nameof(DoneLabel));
@@ -459,7 +459,7 @@ namespace Galteren.ViewModel
 
         public ICommand ReasonsCommand => new ExclusiveCommand(OnReasonsClicked);
 
-        async Task OnReasonsClicked()
+        private async Task OnReasonsClicked()
         {
             await NavigationHelper.Push(new ReasonsPage(CurrentVisit, Visit.ReasonType.Tasks));
         }
@@ -470,7 +470,7 @@ namespace Galteren.ViewModel
 
         public ICommand PhoneCommand => new ExclusiveCommand(OnPhoneClicked);
 
-        async Task OnPhoneClicked()
+        private async Task OnPhoneClicked()
         {
             try
             {
@@ -485,28 +485,28 @@ namespace Galteren.ViewModel
 
         public ICommand DirectionsCommand => new ExclusiveCommand(OnDirectionsClicked);
 
-        async Task OnDirectionsClicked()
+        private async Task OnDirectionsClicked()
         {
             await MapHelper.NavigateTo(CurrentVisit);
         }
 
         public ICommand VitalsCommand => new ExclusiveCommand(OnVitalsClicked);
 
-        async Task OnVitalsClicked()
+        private async Task OnVitalsClicked()
         {
             await NavigationHelper.Push(new VitalsPage(CurrentVisit));
         }
 
         public ICommand ShowClientCommand => new ExclusiveCommand(OnShowClientClicked);
 
-        async Task OnShowClientClicked()
+        private async Task OnShowClientClicked()
         {
             await NavigationHelper.Push(new ClientPage(CurrentVisit));
         }
 
         public ICommand SignatureCommand => new ExclusiveCommand(OnSignatureClicked);
 
-        async Task OnSignatureClicked()
+        private async Task OnSignatureClicked()
         {
             // The signature files are keyed by the Guid the office gives at arrival.
             if (!InProgress)
@@ -519,14 +519,14 @@ namespace Galteren.ViewModel
 
         public ICommand CommentCommand => new ExclusiveCommand(OnCommentClicked);
 
-        async Task OnCommentClicked()
+        private async Task OnCommentClicked()
         {
             await NavigationHelper.Push(new CommentPage(CurrentVisit));
         }
 
         public ICommand HelpCommand => new ExclusiveCommand(OnHelpClicked);
 
-        async Task OnHelpClicked()
+        private async Task OnHelpClicked()
         {
             await NavigationHelper.Push(new HelpPage(HelpStrings.VisitHelp, "VisitHelp", "Help"));
         }
@@ -549,12 +549,12 @@ namespace Galteren.ViewModel
             EssentialBattery.CriticallyLowPower -= OnCriticallyLowPower;
         }
 
-        async void OnLowPower(object sender, BatteryInfoChangedEventArgs e)
+        private async void OnLowPower(object sender, BatteryInfoChangedEventArgs e)
         {
             await Alert.NotifyDismissible("Low Battery", "Your battery is low. Please charge your phone: if it gets critically low, the visit ends automatically.", "OK", "LowPower");
         }
 
-        async void OnCriticallyLowPower(object sender, BatteryInfoChangedEventArgs e)
+        private async void OnCriticallyLowPower(object sender, BatteryInfoChangedEventArgs e)
         {
             Alert.DismissAllAdvancedPrompts();
             CurrentVisit.AutoCarePlanComplete();
