@@ -1,7 +1,7 @@
 using System;
-
 using Plugin.LocalNotifications;
 using Plugin.LocalNotifications.Abstractions;
+
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
