@@ -158,6 +158,7 @@ namespace Galteren
                         var filename = recorder.FilePath;
                         var sampleRate = recorder.PreferredSampleRate;
                         var stream = recorder.GetAudioFileStream();
+                        stream?.Dispose();
                     }
 
                     RecordBtn.Text = "Record";

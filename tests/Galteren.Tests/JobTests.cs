@@ -29,8 +29,12 @@ namespace Galteren.Tests
         {
             Assert.Contains("row 4: ", SignIn());
             Office.Data.Visits.RemoveAll(v => v.VisitPrimekey == 1004);
+            Office.Data.Clients[1].Zip = "";
+            Office.Data.Clients[2].Address2 = null;
             Do("toolbar Refresh");
             Assert.DoesNotContain("Brown, Henry", Screen);
+            Assert.Contains("Smith, Robert | 40 Elm Avenue | Springfield, IL \n", Screen);
+            Assert.Contains("Jones, Linda | 7 Maple Court | Chatham, IL 62629\n", Screen);
             Assert.Contains("row 3: ", Screen);
             Phone.Restart(ClearModel);
             Assert.Contains("entry username: aide1", Do("wait 0"));

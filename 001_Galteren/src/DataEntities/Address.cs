@@ -30,16 +30,15 @@ namespace Galteren.DataEntities
         {
             get
             {
-                // The getter throws when addr2 or Addr1 is null, because both are dereferenced
-                // here.
-                if (addr2 == "")
+                // A null addr2 (as JSON may set it) reads as empty, like the default.
+                if (String.IsNullOrEmpty(addr2))
                 {
-                    return addr2;
+                    return "";
                 }
 
                 // When Addr1 already ends with the Addr2 text, the duplicate is dropped and the
                 // field is permanently cleared by this getter.
-                if (Addr1.EndsWith(addr2))
+                if (Addr1 != null && Addr1.EndsWith(addr2))
                 {
                     return addr2 = "";
                 }
@@ -98,15 +97,15 @@ namespace Galteren.DataEntities
         [JsonIgnore]
         public string CityStateZip
         {
-            //dont want to show the plus 4 in 1 line addrs.
-            get { return City + ", " + State + " " + Zip.Substring(0, 5); }
+            //dont want to show the plus 4 in 1 line addrs; a shorter zip is shown whole.
+            get { return City + ", " + State + " " + Zip.Substring(0, Math.Min(5, Zip.Length)); }
         }
         [JsonIgnore]
         public string OneLineAddress
         {
             // The Addr2 segment is added only when it is non-empty, which avoids a ", ," in the
             // output.
-            get { return Addr1 + (this.Addr2 != "" ? ", " + Addr2 : "") + ", " + City + ", " + State + " " + Zip.Substring(0, 5); }
+            get { return Addr1 + (this.Addr2 != "" ? ", " + Addr2 : "") + ", " + City + ", " + State + " " + Zip.Substring(0, Math.Min(5, Zip.Length)); }
         }
         [JsonIgnore]
         public string OneLineAddressWoCommas
@@ -116,7 +115,7 @@ namespace Galteren.DataEntities
         [JsonIgnore]
         public string TwoLineAddress
         {
-            get { return Addr1 + (this.Addr2 != "" ? ", " + Addr2 : "") + "\n" + City + ", " + State + " " + Zip.Substring(0, 5); }
+            get { return Addr1 + (this.Addr2 != "" ? ", " + Addr2 : "") + "\n" + City + ", " + State + " " + Zip.Substring(0, Math.Min(5, Zip.Length)); }
         }
 
     }

@@ -192,10 +192,9 @@ namespace Galteren.PelneLio
         // Returns the host's IPv4 address
         internal IPAddress GetHostIpAddress(IPHostEntry host)
         {
-            // SingleOrDefault throws when the host has more than one IPv4 address, and returns
-            // null when it has none.
+            // The first IPv4 address of the host, or null when it has none.
             return
-                host.AddressList.SingleOrDefault(
+                host.AddressList.FirstOrDefault(
                     family => family.AddressFamily.Equals(AddressFamily.InterNetwork));
         }
 

@@ -162,15 +162,16 @@ namespace Galteren.PelneLio
         //TResponse = ScheduleResponse, or PatientResponse etc...
         private TResponse Sync<TResponse>(ExchangeMessage exMsg, String responseHeader) where TResponse : BaseRsp
         {
-            // Any exception from the IPv6 attempt, including a server ErrorResponse or
-            // AppException, triggers a second full exchange over IPv4. That means the same request
-            // can reach the server twice. Exceptions from the IPv4 attempt go to the caller.
+            // A reply from the server, even an ErrorResponse or one that fails to deserialize,
+            // comes as an AppException or a JsonException and goes to the caller, so the request
+            // is not sent twice. A socket error or any other failure of the IPv6 attempt triggers
+            // a second exchange over IPv4. Exceptions from the IPv4 attempt go to the caller.
             TResponse tResponse = default(TResponse);
             try
             {
                 tResponse = Sync<TResponse>(exMsg, responseHeader, true);
             }
-            catch (Exception e)
+            catch (Exception e) when (!(e is AppException || e is Newtonsoft.Json.JsonException) || e.InnerException is SocketException)
             {
                 tResponse = Sync<TResponse>(exMsg, responseHeader, false);
             }
@@ -242,9 +243,9 @@ namespace Galteren.PelneLio
             }
             catch (SocketException se)
             {
-                // Only SocketException is wrapped with a readable message. AppException and
-                // deserialization errors pass through unchanged to the outer Sync, which then
-                // retries over IPv4.
+                // Only SocketException is wrapped with a readable message; the outer Sync retries
+                // it over IPv4. AppException and deserialization errors pass through unchanged, and
+                // the outer Sync hands them to the caller.
                 throw new AppException(NetworkValidation.SocketExceptionHelper(se), se);
             }
             finally

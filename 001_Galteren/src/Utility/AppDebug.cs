@@ -36,10 +36,19 @@ namespace Galteren.Utility
         /// </summary>
         internal static async Task EmailLog(string subject, string message)
         {
-            GalterenApplication.GlobalModel.GalterenOptions.TryGetValue("RemoteSiteId", out string remoteSiteName);
-            var body = GalterenApplication.GlobalModel.User.Name + " " + remoteSiteName + "\n" + message + "\n\n" + MobileDeviceInfo.ConstructMobileDeviceInfo() + "\n" + GetLog();
+            try
+            {
+                GalterenApplication.GlobalModel.GalterenOptions.TryGetValue("RemoteSiteId", out string remoteSiteName);
+                var body = GalterenApplication.GlobalModel.User.Name + " " + remoteSiteName + "\n" + message + "\n\n" + MobileDeviceInfo.ConstructMobileDeviceInfo() + "\n" + GetLog();
 
-            await Xamarin.Essentials.Email.ComposeAsync(subject, body, new string[] { "debuglog@vendor.example" });
+                await Xamarin.Essentials.Email.ComposeAsync(subject, body, new string[] { "debuglog@vendor.example" });
+            }
+            catch (Exception ex)
+            {
+                // No e-mail app, or no user yet: only logged, so a failed assert never crashes the
+                // app from its async void.
+                LogException(ex, true);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -119,6 +128,8 @@ namespace Galteren.Utility
             {
                 content = "";
             }
+
+            WriteToLog(ex.ToString());
 
             var stackTrace = new StackTrace();
 

@@ -72,14 +72,15 @@ namespace Galteren.ViewModel
             // A take deleted on the page has no file left, so it is not saved again.
             if (File.Exists(recorder.GetAudioFilePath()))
             {
-                // The stream is fetched again on the next lines, so this call's result is not
-                // used.
-                recorder.GetAudioFileStream();
+                // The stream is fetched again on the next lines, so this call's result is only
+                // closed.
+                recorder.GetAudioFileStream().Dispose();
 
                 currentVisit.AudioFilePath = recorder.GetAudioFilePath();
                 // Bytes are stored compressed; LoadVoiceFromVisit decompresses them back to a
                 // file.
-                currentVisit.VoiceSignatureBytes = MobileUtil.Compress(recorder.GetAudioFileStream());
+                using (var audioStream = recorder.GetAudioFileStream())
+                    currentVisit.VoiceSignatureBytes = MobileUtil.Compress(audioStream);
                 // Don't think we're done?  save the incomplete visit, so we don't loose the signatures on crash!
                 GalterenApplication.SaveIncompleteVisit();
             }

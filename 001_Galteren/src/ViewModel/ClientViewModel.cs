@@ -127,10 +127,15 @@ namespace Galteren.ViewModel
             }
             catch (Exception e)
             {
-                // Only the "Report not Created" message becomes user text; any other exception is
-                // swallowed and nothing opens.
+                // "Report not Created" means no matching data, so it is shown without logging;
+                // other errors are logged.
                 if (e.Message.Equals("Report not Created"))
                     ErrorText = "No Data found that meets Client Schedule Report Criteria";
+                else
+                {
+                    ErrorText = "Problem retrieving Client Schedule Report; try again later.";
+                    AppDebug.LogException(e);
+                }
             }
             finally
             {

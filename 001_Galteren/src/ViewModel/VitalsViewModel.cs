@@ -589,6 +589,7 @@ namespace Galteren.ViewModel
                 if (CommentText != value)
                 {
                     currentVisit.Vitals.CommentText = value;
+                    GalterenApplication.SaveIncompleteVisit();
                     OnPropertyChanged("CommentText");
                 }
             }
