@@ -158,7 +158,7 @@ namespace Galteren
                         var filename = recorder.FilePath;
                         var sampleRate = recorder.PreferredSampleRate;
                         var stream = recorder.GetAudioFileStream();
-                        stream?.Dispose();
+                        stream.Dispose();
                     }
 
                     RecordBtn.Text = "Record";

@@ -113,8 +113,7 @@ namespace Plugin.AudioRecorder
         /// <summary>The last take's file; null before any take.</summary>
         public string GetAudioFilePath() => takePath;
 
-        /// <summary>The last take read into memory, so no handle stays open on the file.</summary>
         public Stream GetAudioFileStream() =>
-            takePath == null ? null : new MemoryStream(File.ReadAllBytes(takePath));
+            takePath == null ? null : new FileStream(takePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
     }
 }
