@@ -1,4 +1,4 @@
-// Stand-in for the phone, part 1: the Android head's part (002_GalterenDroid: Forms.Init, the platform
+// Stand-in for the phone, part 1: the Android head's part (Galteren.Droid: Forms.Init, the platform
 // implementations of IAlert, IProgressDialogue, IOrientatinator and IToast, LoadApplication(new App()),
 // the lifecycle calls) and what the Xamarin.Forms renderers do for pages (platform-enabled pages,
 // appearing and disappearing, alerts and action sheets). No Xamarin.Forms platform runs here.
