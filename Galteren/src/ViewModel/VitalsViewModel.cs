@@ -99,7 +99,7 @@ namespace Galteren.ViewModel
         /// </summary>
         internal void TempDegreesUnfocused(object sender, EventArgs e)
         {
-            TempDegrees = ConstrainDouble(TempDegrees, 96.1, 106.9);
+            TempDegrees = ConstrainDouble(TempDegrees, VitalsData.MIN_TEMPERATURE, VitalsData.MAX_TEMPERATURE);
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace Galteren.ViewModel
         internal void PulseRateUnfocused(object sender, EventArgs e)
         {
             // Pulse is limited to 10..200.
-            PulseRate = ConstrainInt(PulseRate, 10, 200);
+            PulseRate = ConstrainInt(PulseRate, VitalsData.MIN_PULSE_RATE, VitalsData.MAX_PULSE_RATE);
         }
 
         public string PulseRate
@@ -292,7 +292,7 @@ namespace Galteren.ViewModel
         internal void RespirationRateUnfocused(object sender, EventArgs e)
         {
             // Respiration is limited to 10..100.
-            RespirationRate = ConstrainInt(RespirationRate, 10, 100);
+            RespirationRate = ConstrainInt(RespirationRate, VitalsData.MIN_RESPIRATION_RATE, VitalsData.MAX_RESPIRATION_RATE);
         }
 
         public string RespirationRate
@@ -439,7 +439,7 @@ namespace Galteren.ViewModel
         internal void BloodPressureSystolicUnfocused(object sender, EventArgs e)
         {
             // Systolic is limited to 60..220.
-            BloodPressureSystolic = ConstrainInt(BloodPressureSystolic, 60, 220);
+            BloodPressureSystolic = ConstrainInt(BloodPressureSystolic, VitalsData.MIN_BP_SYSTOLIC, VitalsData.MAX_BP_SYSTOLIC);
         }
 
         public string BloodPressureSystolic
@@ -471,7 +471,7 @@ namespace Galteren.ViewModel
         internal void BloodPressureDiastolicUnfocused(object sender, EventArgs e)
         {
             // Diastolic is limited to 30..150.
-            BloodPressureDiastolic = ConstrainInt(BloodPressureDiastolic, 30, 150);
+            BloodPressureDiastolic = ConstrainInt(BloodPressureDiastolic, VitalsData.MIN_BP_DIASTOLIC, VitalsData.MAX_BP_DIASTOLIC);
         }
 
         public string BloodPressureDiastolic
@@ -537,7 +537,7 @@ namespace Galteren.ViewModel
         {
             // Weight is whole pounds, limited to 5..900. Decimal input fails the integer parse and
             // clears the field.
-            WeightPounds = ConstrainInt(WeightPounds, 5, 900);
+            WeightPounds = ConstrainInt(WeightPounds, VitalsData.MIN_WEIGHT_POUNDS, VitalsData.MAX_WEIGHT_POUNDS);
         }
 
         public string WeightPounds
