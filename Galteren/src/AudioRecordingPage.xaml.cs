@@ -53,10 +53,7 @@ namespace Galteren
 			// page instance.
 			if (!string.IsNullOrEmpty(recorder.FilePath))
 			{
-				Button PlayBtn = (Button)this.FindByName("PlayButton");
-				Button DeleteBtn = (Button)this.FindByName("DeleteButton");
-
-				PlayBtn.IsEnabled = true;
+				PlayButton.IsEnabled = true;
 				DeleteButton.IsEnabled = true;
 			}
 
@@ -66,11 +63,9 @@ namespace Galteren
 
         private void Delete_Clicked(object sender, EventArgs e)
         {
-            Button PlayBtn = (Button)this.FindByName("PlayButton");
-            Button DeleteBtn = (Button)this.FindByName("DeleteButton");
             // The buttons are disabled before deleting, because afterwards there is nothing left
             // to play or delete.
-            PlayBtn.IsEnabled = false;
+            PlayButton.IsEnabled = false;
             DeleteButton.IsEnabled = false;
             
             DeleteAudio(); 
@@ -131,39 +126,32 @@ namespace Galteren
         {
             try
             {
-                Button RecordBtn = (Button)this.FindByName("RecordButton");
-                Button PlayBtn = (Button)this.FindByName("PlayButton");
-                Button DeleteBtn = (Button)this.FindByName("DeleteButton");
-
                 if (!recorder.IsRecording)
                 {
                     // Set before every start so each new take can end on silence as well as on the
                     // total timeout.
                     recorder.StopRecordingOnSilence = true;
-                    RecordBtn.IsEnabled = false;
-                    PlayBtn.IsEnabled = false;
-                    DeleteBtn.IsEnabled = false;
+                    RecordButton.IsEnabled = false;
+                    PlayButton.IsEnabled = false;
+                    DeleteButton.IsEnabled = false;
 
                     // StartRecording returns a second task that completes only when recording
                     // ends. That happens after 2 s of silence, after 15 s in total, or when
                     // StopRecording runs. Awaiting it at the null check below keeps the button in
                     // its "Stop Recording" state for the whole take.
                     Task<string> rec = await recorder.StartRecording();
-                    RecordBtn.Text = "Stop Recording";
-                    RecordBtn.IsEnabled = true;
+                    RecordButton.Text = "Stop Recording";
+                    RecordButton.IsEnabled = true;
 
                     if (await rec != null)
                     {
-                        var streamDetails = recorder.AudioStreamDetails;
-                        var filename = recorder.FilePath;
-                        var sampleRate = recorder.PreferredSampleRate;
                         var stream = recorder.GetAudioFileStream();
                         stream.Dispose();
                     }
 
-                    RecordBtn.Text = "Record";
-                    DeleteBtn.IsEnabled = true;
-                    PlayBtn.IsEnabled = true;
+                    RecordButton.Text = "Record";
+                    DeleteButton.IsEnabled = true;
+                    PlayButton.IsEnabled = true;
  
                 }
                 else
@@ -171,9 +159,9 @@ namespace Galteren
                     // A tap while recording lands here. StopRecording completes the task awaited
                     // in the other branch, and that branch then restores the "Record" label and
                     // re-enables Play and Delete.
-                    RecordBtn.IsEnabled = false;
+                    RecordButton.IsEnabled = false;
                     await recorder.StopRecording(true);
-                    RecordBtn.IsEnabled = true;
+                    RecordButton.IsEnabled = true;
                 }
             }
             catch (Exception ex)
@@ -194,10 +182,6 @@ namespace Galteren
         {
             try
             {
-                Button RecordBtn = (Button)this.FindByName("RecordButton");
-                Button PlayBtn = (Button)this.FindByName("PlayButton");
-                Button DeleteBtn = (Button)this.FindByName("DeleteButton");
-
                 // A take recorded on this page is played first. Without one, playback falls back
                 // to the path held by the view model.
                 var filePath = recorder.GetAudioFilePath();
@@ -206,18 +190,18 @@ namespace Galteren
                 {
                     // All three buttons stay disabled until player_FinishedPlaying re-enables
                     // them. This stops recording or deleting from starting during playback.
-                    PlayBtn.IsEnabled = false;
-                    RecordBtn.IsEnabled = false;
-                    DeleteBtn.IsEnabled = false;
+                    PlayButton.IsEnabled = false;
+                    RecordButton.IsEnabled = false;
+                    DeleteButton.IsEnabled = false;
                     player.Play(filePath);
                 }
                 else
                 {
                     var encounterFilePath = viewModel.AudioFilePath;
 
-                    PlayBtn.IsEnabled = false;
-                    RecordBtn.IsEnabled = false;
-                    DeleteBtn.IsEnabled = false;
+                    PlayButton.IsEnabled = false;
+                    RecordButton.IsEnabled = false;
+                    DeleteButton.IsEnabled = false;
                     player.Play(encounterFilePath);
                 }
             }
@@ -235,13 +219,9 @@ namespace Galteren
         /// </summary>
         private void player_FinishedPlaying(object sender, EventArgs e)
         {
-            Button RecordBtn = (Button)this.FindByName("RecordButton");
-            Button PlayBtn = (Button)this.FindByName("PlayButton");
-            Button DeleteBtn = (Button)this.FindByName("DeleteButton");
-
-            PlayBtn.IsEnabled = true;
-            RecordBtn.IsEnabled = true;
-            DeleteBtn.IsEnabled = true;           
+            PlayButton.IsEnabled = true;
+            RecordButton.IsEnabled = true;
+            DeleteButton.IsEnabled = true;           
         }
 
         protected override bool OnBackButtonPressed()

@@ -51,12 +51,10 @@ namespace Galteren
         {
             foreach (var view in ViewHelpers.GetAllViews(this))
             {
-                // The cast throws if GetAllViews yields anything that is not a VisualElement.
-                var visual = (VisualElement) view;
-                visual.Focused += OnTouch;
+                view.Focused += OnTouch;
 
                 // List selection does not raise Focused, so it is subscribed separately.
-                if (visual is ListView list)
+                if (view is ListView list)
                     list.ItemSelected += OnTouch;
             }
         }
@@ -65,10 +63,9 @@ namespace Galteren
         {
             foreach (var view in ViewHelpers.GetAllViews(this))
             {
-                var visual = (VisualElement) view;
-                visual.Focused -= OnTouch;
+                view.Focused -= OnTouch;
 
-                if (visual is ListView list)
+                if (view is ListView list)
                     list.ItemSelected -= OnTouch;
             }
         }

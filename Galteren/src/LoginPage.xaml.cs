@@ -45,13 +45,13 @@ namespace Galteren
 
             // Completed on each field moves focus down the form: ip, port, username, password,
             // then the Sign In button. Any field not matched here keeps focus.
-            if (focusedEntry.Equals(this.FindByName<Entry>("ip")))
+            if (focusedEntry.Equals(ip))
                 port.Focus();
-            else if (focusedEntry.Equals(this.FindByName<Entry>("port")))
+            else if (focusedEntry.Equals(port))
                 username.Focus();
-            else if (focusedEntry.Equals(this.FindByName<Entry>("username")))
+            else if (focusedEntry.Equals(username))
                 password.Focus();
-            else if (focusedEntry.Equals(this.FindByName<Entry>("password")))
+            else if (focusedEntry.Equals(password))
                 login.Focus();
         }
 

@@ -15,8 +15,7 @@ namespace Galteren {
 		public QuestionAnswerPage(Visit v, string question, GalterenTask task) {
 			InactivitySensitiveContentPage.FixOrientation(Orientation.Portrait);
 			InitializeComponent();
-			string title = "Exit";
-			ToolbarBackButton.OverrideOnBack(this, title, true);
+			ToolbarBackButton.OverrideOnBack(this, "Exit", true);
 			viewModel = new QuestionAnswerViewModel(this, v, question, task);
 			base.BindingContext = viewModel;
 		}

@@ -21,9 +21,7 @@ namespace Galteren
 
             InitializeComponent();
 
-            string onBackButtonTextToDisplay = "Exit";
-
-            ToolbarBackButton.OverrideOnBack(this, onBackButtonTextToDisplay, true);
+            ToolbarBackButton.OverrideOnBack(this, "Exit", true);
 
             viewModel = new TaskResponsesViewModel(this, task, responses);
             // Supplies Question, Responses and HelpCommand to the XAML bindings.

@@ -1,4 +1,4 @@
-// Stand-in for Plugin.AudioRecorder (AudioRecorderService, AudioStreamDetails): the microphone hears the WAV file Xamarin.Essentials.StandIn names (none: silence) in real time and the take is written as a 16-bit mono PCM WAV file.
+// Stand-in for Plugin.AudioRecorder (AudioRecorderService): the microphone hears the WAV file Xamarin.Essentials.StandIn names (none: silence) in real time and the take is written as a 16-bit mono PCM WAV file.
 using System;
 using System.IO;
 using System.Threading;
@@ -7,10 +7,6 @@ using Xamarin.Essentials;
 
 namespace Plugin.AudioRecorder
 {
-    public class AudioStreamDetails
-    {
-    }
-
     public class AudioRecorderService
     {
         /// <summary>A 100 ms block whose loudest sample stays below this (0..1) is silence.</summary>
@@ -24,7 +20,6 @@ namespace Plugin.AudioRecorder
         public int PreferredSampleRate { get; set; } = 44100;
         public string FilePath { get; set; }
         public bool IsRecording { get; private set; }
-        public AudioStreamDetails AudioStreamDetails { get; private set; }
 
         string takePath;
         Task recording = Task.CompletedTask;
@@ -38,7 +33,6 @@ namespace Plugin.AudioRecorder
                 FilePath = Path.Combine(Path.GetTempPath(), "ARS_recording.wav");
             var mic = StandIn.MicrophoneWavPath;
             var input = string.IsNullOrEmpty(mic) ? null : Wav.ReadMono(mic, PreferredSampleRate);
-            AudioStreamDetails = new AudioStreamDetails();
             var done = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
             stop = false;
             keepResult = true;

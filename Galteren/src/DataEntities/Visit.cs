@@ -321,9 +321,9 @@ namespace Galteren.DataEntities
             // This is the percentage saved by the byte form over Point JSON. For example, 1000 vs
             // 400 characters gives 60. With no points, the division gives NaN or Infinity rather
             // than throwing.
-            float densityPercent = (float)density / (float)pointsSerialized.Length * 100;
+            float densityPercent = (float)density / pointsSerialized.Length * 100;
             int densityComp = pointsCompressed.Length - SPsCompressed.Length;
-            float densityPercentComp = (float)densityComp / (float)pointsCompressed.Length * 100;
+            float densityPercentComp = (float)densityComp / pointsCompressed.Length * 100;
 
             return $"SerializedPoints - SerializedSP: {density} bytes. %{densityPercent}\n" +
                 $"CompressedPoints - CompressedSP: {densityComp} bytes. %{densityPercentComp}\n" +
@@ -484,8 +484,7 @@ namespace Galteren.DataEntities
 
         public string FromDateAndTimeString()
         {
-            string s = TimeHelpers.TrimAndComma(FromTime);
-            return Date + " " + s;
+            return Date + " " + TimeHelpers.TrimAndComma(FromTime);
         }
 
         [JsonIgnore]
@@ -524,10 +523,8 @@ namespace Galteren.DataEntities
             // lastRefresh must match "MM/dd/yyyy hh:mm:ss tt" exactly, in the invariant culture,
             // or ParseExact throws. orPastSeconds moves the visit start; a positive value counts a
             // visit as future for that long after it starts.
-            bool isFuture = DateTime.ParseExact(lastRefresh, "MM/dd/yyyy hh:mm:ss tt", CultureInfo.InvariantCulture)
+            return DateTime.ParseExact(lastRefresh, "MM/dd/yyyy hh:mm:ss tt", CultureInfo.InvariantCulture)
                 .CompareTo(fromTime.AddSeconds(orPastSeconds)) < 0;
-
-            return isFuture;
         }
 
         /// <returns> the From time in this visit, DateTime.MinValue if error </returns>
@@ -674,7 +671,7 @@ namespace Galteren.DataEntities
                 PatientAgreesWithService = true,
                 PatientAgreesWithTimeOfService = true,
                 PatientIsWillingAndAbleToProvideSignature = true,
-                Tasks = rsVisit.AideCareplan.ConvertAll(new Converter<CarePlanTask, GalterenTask>(rsTask => new GalterenTask( rsTask.TaskDescription, rsTask.Name, rsTask.Code, "", rsTask.ReasonNotDone)))
+                Tasks = rsVisit.AideCareplan.ConvertAll(rsTask => new GalterenTask( rsTask.TaskDescription, rsTask.Name, rsTask.Code, "", rsTask.ReasonNotDone))
             };
         }
 
@@ -709,7 +706,7 @@ namespace Galteren.DataEntities
                 PatientAgreesWithService = true,
                 PatientAgreesWithTimeOfService = true,
                 PatientIsWillingAndAbleToProvideSignature = true,
-                Tasks = rsPatient.AideCareplan.ConvertAll(new Converter<CarePlanTask, GalterenTask>(task => new GalterenTask(task.TaskDescription, task.Name, task.Code, "", task.ReasonNotDone))),
+                Tasks = rsPatient.AideCareplan.ConvertAll(task => new GalterenTask(task.TaskDescription, task.Name, task.Code, "", task.ReasonNotDone)),
                 Options = rsPatient.Options,
             };
         }
@@ -722,7 +719,7 @@ namespace Galteren.DataEntities
         /// </summary>
         public static List<RsVisit> ConvertGalterenVisitsToRsVisits(List<Visit> visits)
         {
-            return visits.ConvertAll(new Converter<Visit, RsVisit>(galterenVisit => galterenVisit.ConvertGalterenVisitToRsVisit()));
+            return visits.ConvertAll(galterenVisit => galterenVisit.ConvertGalterenVisitToRsVisit());
         }
 
         public RsVisit ConvertGalterenVisitToRsVisit()
@@ -746,13 +743,13 @@ namespace Galteren.DataEntities
                 ClientZip = this.ClientAddress.Zip,
                 Lat = this.ClientAddress.Lat,
                 Lon = this.ClientAddress.Lon,
-                AideCareplan = this.Tasks.ConvertAll(new Converter<GalterenTask, CarePlanTask>(pTask => new CarePlanTask { Name = pTask.Hands, Code = pTask.Code, TaskDescription = pTask.Description })),
+                AideCareplan = this.Tasks.ConvertAll(pTask => new CarePlanTask { Name = pTask.Hands, Code = pTask.Code, TaskDescription = pTask.Description }),
             };
         }
 
         public static List<RsVisitCompleted> ConvertGalterenVisitsToRsVisitCompleteds(List<Visit> visits)
         {
-            return visits.ConvertAll(new Converter<Visit, RsVisitCompleted>(v => v.ConvertGalterenVisitToRsVisitCompleted()));
+            return visits.ConvertAll(v => v.ConvertGalterenVisitToRsVisitCompleted());
         }
 
         public RsVisitCompleted ConvertGalterenVisitToRsVisitCompleted()
@@ -790,7 +787,7 @@ namespace Galteren.DataEntities
             }
             // Resp is "1" only when the task is done. A task left not done and a task never
             // touched both send "0".
-            v.CompletedCareplan = this.Tasks.ConvertAll(new Converter<GalterenTask, CarePlanTaskCompleted>(pTask => new CarePlanTaskCompleted { Name = pTask.Hands, Code = pTask.Code, TaskDescription = pTask.Description, Resp = pTask.IsDone ? "1" : "0", ReasonNotDone = pTask.ReasonNotDone }));
+            v.CompletedCareplan = this.Tasks.ConvertAll(pTask => new CarePlanTaskCompleted { Name = pTask.Hands, Code = pTask.Code, TaskDescription = pTask.Description, Resp = pTask.IsDone ? "1" : "0", ReasonNotDone = pTask.ReasonNotDone });
 
             return v;
         }

@@ -18,8 +18,7 @@ namespace Galteren.DependencyFacades
         {
             // Local-only access also counts as available, so "true" does not promise that a server
             // can be reached.
-            var current = Connectivity.NetworkAccess;
-            switch (current)
+            switch (Connectivity.NetworkAccess)
             {
                 case NetworkAccess.Internet: return true;
                 case NetworkAccess.ConstrainedInternet: return true;

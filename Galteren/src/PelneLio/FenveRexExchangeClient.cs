@@ -44,40 +44,35 @@ namespace Galteren.PelneLio
             }
             ScheduleRequest msgBody = new ScheduleRequest(visitList, this.Username, this.Password, true, log);
             var exMsg = new ExchangeMessage(MsgType.ScheduleRequest, msgBody);
-            var ret = Sync<ScheduleResponse>(exMsg, MsgType.ScheduleResponse.SerialName);
-            return ret;
+            return Sync<ScheduleResponse>(exMsg, MsgType.ScheduleResponse.SerialName);
         }
 
         public ArriveResponse SyncArrive(RsVisitArrive visitArrive)
         {
             ArriveRequest msgBody = new ArriveRequest(visitArrive, this.Username, this.Password, true);
             var exMsg = new ExchangeMessage(MsgType.ArriveRequest, msgBody);
-            var ret = Sync<ArriveResponse>(exMsg, MsgType.ArriveResponse.SerialName);
-            return ret;
+            return Sync<ArriveResponse>(exMsg, MsgType.ArriveResponse.SerialName);
         }
 
         public CancelVisitResponse SyncCancelVisit(String guid)
         {
             CancelVisitRequest msgBody = new CancelVisitRequest(guid, this.Username, this.Password, true);
             var exMsg = new ExchangeMessage(MsgType.CancelVisitRequest, msgBody);
-            var ret = Sync<CancelVisitResponse>(exMsg, MsgType.CancelVisitResponse.SerialName);
-            return ret;
+            return Sync<CancelVisitResponse>(exMsg, MsgType.CancelVisitResponse.SerialName);
         }
 
         public LoginResponse SyncLogin()
         {
             LoginRequest msgBody = new LoginRequest(this.Username, this.Password, true);
             var exMsg = new ExchangeMessage(MsgType.LoginRequest, msgBody);
-            var ret = Sync<LoginResponse>(exMsg, MsgType.LoginResponse.SerialName);
-            return ret;
+            return Sync<LoginResponse>(exMsg, MsgType.LoginResponse.SerialName);
         }
 
         public PatientResponse SyncPatient(String lastName)
         {
             PatientRequest msgBody = new PatientRequest(lastName, this.Username, this.Password, true);
             var exMsg = new ExchangeMessage(MsgType.PatientRequest, msgBody);
-            var ret = Sync<PatientResponse>(exMsg, MsgType.PatientResponse.SerialName);
-            return ret;
+            return Sync<PatientResponse>(exMsg, MsgType.PatientResponse.SerialName);
         }
 
         public GalterenFormResponse SyncGalterenForm(String fileName, String methodName, String clientKey, String userName, String password)
@@ -86,8 +81,7 @@ namespace Galteren.PelneLio
             // userName and password parameters.
             GalterenFormRequest msgBody = new GalterenFormRequest(fileName, methodName, clientKey, Username, Password, true);
             var exMsg = new ExchangeMessage(MsgType.GalterenFormRequest, msgBody);
-            var ret = Sync<GalterenFormResponse>(exMsg, MsgType.GalterenFormResponse.SerialName);
-            return ret;
+            return Sync<GalterenFormResponse>(exMsg, MsgType.GalterenFormResponse.SerialName);
         }
 
         public GalterenReportResponse SyncGalterenReport(String fileName, String methodName, String clientKey, String userName, String password)
@@ -95,8 +89,7 @@ namespace Galteren.PelneLio
             // As with the form request, the stored credentials are what get sent.
             GalterenReportRequest msgBody = new GalterenReportRequest(fileName, methodName, clientKey, Username, Password, true);
             var exMsg = new ExchangeMessage(MsgType.GalterenReportRequest, msgBody);
-            var ret = Sync<GalterenReportResponse>(exMsg, MsgType.GalterenReportResponse.SerialName);
-            return ret;
+            return Sync<GalterenReportResponse>(exMsg, MsgType.GalterenReportResponse.SerialName);
         }
 
         public PingResponse SyncPing()
@@ -104,16 +97,14 @@ namespace Galteren.PelneLio
             // Ping is the only request sent without credentials.
             PingRequest msgBody = new PingRequest();
             var exMsg = new ExchangeMessage(MsgType.PingRequest, msgBody);
-            var ret = Sync<PingResponse>(exMsg, MsgType.PingResponse.SerialName);
-            return ret;
+            return Sync<PingResponse>(exMsg, MsgType.PingResponse.SerialName);
         }
 
         public GALTERENMessageRecipientListResponse GetMsgRecipients()
         {
             GALTERENMessageRecipientListRequest msgBody = new GALTERENMessageRecipientListRequest(this.Username, this.Password, true);
             var exMsg = new ExchangeMessage(MsgType.GALTERENMessageRecipientListRequest, msgBody);
-            var ret = Sync<GALTERENMessageRecipientListResponse>(exMsg, MsgType.GALTERENMessageRecipientListResponse.SerialName);
-            return ret;
+            return Sync<GALTERENMessageRecipientListResponse>(exMsg, MsgType.GALTERENMessageRecipientListResponse.SerialName);
         }
 
         public GALTERENSendRSMessageResponse SendRsMessage(List<Galteren.Model.DataEntities.NameDto> recipientList,
@@ -122,40 +113,35 @@ namespace Galteren.PelneLio
             GALTERENSendRSMessageRequest msgBody = new GALTERENSendRSMessageRequest(recipientList, subjectText, messageText,
                 sourceGuid, this.Username, this.Password, true);
             var exMsg = new ExchangeMessage(MsgType.GALTERENSendRsMessageRequest, msgBody);
-            var ret = Sync<GALTERENSendRSMessageResponse>(exMsg, MsgType.GALTERENSendRsMessageResponse.SerialName);
-            return ret;
+            return Sync<GALTERENSendRSMessageResponse>(exMsg, MsgType.GALTERENSendRsMessageResponse.SerialName);
         }
 
         public GALTERENGetRSMessagesResponse GetRsMessages()
         {
             GALTERENGetRSMessagesRequest msgBody = new GALTERENGetRSMessagesRequest(this.Username, this.Password, true);
             var exMsg = new ExchangeMessage(MsgType.GALTERENGetRsMessageRequest, msgBody);
-            var ret = Sync<GALTERENGetRSMessagesResponse>(exMsg, MsgType.GALTERENGetRsMessageResponse.SerialName);
-            return ret;
+            return Sync<GALTERENGetRSMessagesResponse>(exMsg, MsgType.GALTERENGetRsMessageResponse.SerialName);
         }
 
         public SafetyAttestationResponse SafetyAttestation(bool empAgrees, string protocol)
         {
             SafetyAttestationRequest msgBody = new SafetyAttestationRequest(empAgrees, protocol, this.Username, this.Password, true);
             var exMsg = new ExchangeMessage(MsgType.SafetyAttestationRequest, msgBody);
-            var ret = Sync<SafetyAttestationResponse>(exMsg, MsgType.SafetyAttestationResponse.SerialName);
-            return ret;
+            return Sync<SafetyAttestationResponse>(exMsg, MsgType.SafetyAttestationResponse.SerialName);
         }
 
         public SendPhotoResponse SendPhoto(string clientKey, string title, string noteType, string DateTimeStr, Byte[] photo)
         {
             SendPhotoRequest msgBody = new SendPhotoRequest(clientKey, title, noteType, DateTimeStr, photo, this.Username, this.Password, true);
             var exMsg = new ExchangeMessage(MsgType.SendPhotoRequest, msgBody);
-            var ret = Sync<SendPhotoResponse>(exMsg, MsgType.SendPhotoResponse.SerialName);
-            return ret;
+            return Sync<SendPhotoResponse>(exMsg, MsgType.SendPhotoResponse.SerialName);
         }
 
         public GALTERENOpenedRSMessagesResponse OpenedRsMessages(List<Guid> messageGuids)
         {
             GALTERENOpenedRSMessagesRequest msgBody = new GALTERENOpenedRSMessagesRequest(messageGuids, this.Username, this.Password, true);
             var exMsg = new ExchangeMessage(MsgType.GALTERENOpenedRsMessagesRequest, msgBody);
-            var ret = Sync<GALTERENOpenedRSMessagesResponse>(exMsg, MsgType.GALTERENOpenedRsMessagesResponse.SerialName);
-            return ret;
+            return Sync<GALTERENOpenedRSMessagesResponse>(exMsg, MsgType.GALTERENOpenedRsMessagesResponse.SerialName);
         }
 
         //Try IPv6 first, then IPv4 if that first failed or throws.

@@ -30,8 +30,7 @@ namespace Galteren.Utility
                 Delete(filename);
                 return;
             }
-            string jsonstr = JSONUtil.Serialize(obj);
-            FileIO.SaveText(filename, jsonstr);
+            FileIO.SaveText(filename, JSONUtil.Serialize(obj));
         }
 
         /// <summary>
@@ -58,8 +57,7 @@ namespace Galteren.Utility
                 Delete(filename);
                 return;
             }
-            string jsonstr = JSONUtil.Serialize(obj);
-            SaveEncryptedText(filename, jsonstr);
+            SaveEncryptedText(filename, JSONUtil.Serialize(obj));
         }
 
         internal static T CryptoRetrieveOrNull<T>(string filename,
@@ -99,8 +97,7 @@ namespace Galteren.Utility
             AppDebug.Assert(text != null, "text should not be null");
             AppDebug.Assert(text != "", "text should not be empty string");
 
-            string enctext = FileAES.Encrypt(text);
-            FileIO.SaveText(filename, enctext);
+            FileIO.SaveText(filename, FileAES.Encrypt(text));
         }
 
         /// <summary>
