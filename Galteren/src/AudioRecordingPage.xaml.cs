@@ -79,9 +79,9 @@ namespace Galteren
 
         private async void Record_Clicked(object sender, EventArgs e)
         {
-            var cameraStatus = await Permissions.CheckStatusAsync<Permissions.Microphone>();
+            var microphoneStatus = await Permissions.CheckStatusAsync<Permissions.Microphone>();
 
-            if (cameraStatus.Equals(PermissionStatus.Granted))
+            if (microphoneStatus.Equals(PermissionStatus.Granted))
             {
                 await RecordAudio();
             }

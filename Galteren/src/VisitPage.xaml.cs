@@ -69,7 +69,7 @@ namespace Galteren
             UpdateCheckboxToReflectTask(ccb);
         }
         
-        public void UpdateCheckboxs()
+        public void UpdateCheckboxes()
         {
             foreach(CustomCheckbox ccb in ccbs)
             {
@@ -141,7 +141,7 @@ namespace Galteren
             if(!DesignMode.IsDesignModeEnabled){
                 viewModel.OnAppearing();
             }
-            UpdateCheckboxs();
+            UpdateCheckboxes();
             FixOrientation(Orientation.Portrait);
         }
 

@@ -29,7 +29,7 @@ namespace Galteren.DataEntities
 
         public override string GetHelpString()
         {
-            return HelpStrings.UnsheduledVisitsHelp;
+            return HelpStrings.UnscheduledVisitsHelp;
         }
     }
 }

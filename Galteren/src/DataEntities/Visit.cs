@@ -374,10 +374,10 @@ namespace Galteren.DataEntities
             compressionSW.Stop();
             long compressionTime = compressionSW.ElapsedMilliseconds;
 
-            Stopwatch rsVisitConvertTime = Stopwatch.StartNew();
+            Stopwatch rsVisitConvertSW = Stopwatch.StartNew();
             RsVisit rsVisit = ConvertGalterenVisitToRsVisit();
-            rsVisitConvertTime.Stop();
-            long rsVisitConvTime = rsVisitConvertTime.ElapsedMilliseconds;
+            rsVisitConvertSW.Stop();
+            long rsVisitConvTime = rsVisitConvertSW.ElapsedMilliseconds;
 
             Stopwatch rsVisitSerializeSW = Stopwatch.StartNew();
             string rsVisitSerialized = Utility.JSONUtil.Serialize(rsVisit);
@@ -484,7 +484,7 @@ namespace Galteren.DataEntities
 
         public string FromDateAndTimeString()
         {
-            return Date + " " + TimeHelpers.TrimAndComma(FromTime);
+            return Date + " " + TimeHelpers.TrimAndAddColon(FromTime);
         }
 
         [JsonIgnore]
@@ -543,9 +543,9 @@ namespace Galteren.DataEntities
                 // The single & makes both TryParse calls always run, so toDT is set even when
                 // FromTime fails to parse. The day roll only happens when both parse and To is
                 // earlier than From. For example, 22:00 to 02:00 becomes 02:00 the next day.
-                if (DateTime.TryParse(Date + " " + TimeHelpers.TrimAndComma(FromTime), out fromDT)
+                if (DateTime.TryParse(Date + " " + TimeHelpers.TrimAndAddColon(FromTime), out fromDT)
                     &
-                    DateTime.TryParse(Date + " " + TimeHelpers.TrimAndComma(ToTime), out toDT)
+                    DateTime.TryParse(Date + " " + TimeHelpers.TrimAndAddColon(ToTime), out toDT)
                     &&
                     toDT < fromDT)
                 {
@@ -571,7 +571,7 @@ namespace Galteren.DataEntities
             // Only an empty string is handled. null throws, and unparseable text makes
             // DateTime.Parse throw.
             if (visitTime.Equals("")) return "";
-            visitTime = TimeHelpers.TrimAndComma(visitTime);
+            visitTime = TimeHelpers.TrimAndAddColon(visitTime);
             return DateTime.Parse(visitTime).ToShortTimeString();
         }
 
@@ -814,9 +814,9 @@ namespace Galteren.DataEntities
 
             if (reasonType == ReasonType.All || reasonType == ReasonType.Tasks)
             {
-                foreach (var parentTask in this.Tasks)
-                    if (!string.IsNullOrWhiteSpace(parentTask.ReasonNotDone))
-                        outList.Add(new QuestionAnswer(parentTask.Description, parentTask.ReasonNotDone));
+                foreach (var task in this.Tasks)
+                    if (!string.IsNullOrWhiteSpace(task.ReasonNotDone))
+                        outList.Add(new QuestionAnswer(task.Description, task.ReasonNotDone));
             }
 
             return outList;

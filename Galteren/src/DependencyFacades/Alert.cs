@@ -22,12 +22,12 @@ namespace Galteren.DependencyFacades
         /// Each Dismiss lets the awaiting ShowAdvancedPrompt finish and remove its entry, so the
         /// loop walks a copy of the list.
         /// </summary>
-        public static void DismissAllAdvancedPrompts()                { foreach (var promptID in new List<IDAlert>(advancedPromptList)) { promptID.Alert.Dismiss(); } }
+        public static void DismissAllAdvancedPrompts()                { foreach (var idAlert in new List<IDAlert>(advancedPromptList)) { idAlert.Alert.Dismiss(); } }
         /// <summary>
         /// Throws on a null id. Every alert with a matching id is dismissed, so duplicate ids close
         /// together.
         /// </summary>
-        public static void DismissAdvancedPromptByID(string id)       { foreach (var promptID in advancedPromptList) { if ( id.Equals( promptID.Id) ) { promptID.Alert.Dismiss(); } } }
+        public static void DismissAdvancedPromptByID(string id)       { foreach (var idAlert in advancedPromptList) { if ( id.Equals( idAlert.Id) ) { idAlert.Alert.Dismiss(); } } }
 
         public class PromptOptions
         {

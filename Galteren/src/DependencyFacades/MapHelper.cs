@@ -9,32 +9,32 @@ namespace Galteren.DependencyFacades
         public static async Task NavigateTo(Visit visit)
         {
             // A null ClientAddress throws before the try block and is not caught.
-            Address here = visit.ClientAddress;
+            Address address = visit.ClientAddress;
 
             try
             {
                 // A street line wins over coordinates. With no street and a zero latitude or
                 // longitude, nothing happens and no alert is shown.
-                if (!string.IsNullOrWhiteSpace(here.Addr1))
+                if (!string.IsNullOrWhiteSpace(address.Addr1))
                 {
                     Placemark place = new Placemark
                     {
                         CountryName = "United States",
-                        AdminArea = here.State,
-                        Thoroughfare = here.Addr1 + " " + here.Addr2,
-                        Locality = here.City,
-                        PostalCode = here.Zip
+                        AdminArea = address.State,
+                        Thoroughfare = address.Addr1 + " " + address.Addr2,
+                        Locality = address.City,
+                        PostalCode = address.Zip
                     };
 
-                    var options = new MapLaunchOptions { Name = here.Addr1, NavigationMode=NavigationMode.None };
+                    var options = new MapLaunchOptions { Name = address.Addr1, NavigationMode=NavigationMode.None };
 
                     await Map.OpenAsync(place, options);
                 }
-                else if (here.Lat != 0 && here.Lon != 0)
+                else if (address.Lat != 0 && address.Lon != 0)
                 {
-                    Location location = new Location(here.Lat, here.Lon);
+                    Location location = new Location(address.Lat, address.Lon);
 
-                    var options = new MapLaunchOptions { Name = here.Addr1, NavigationMode = NavigationMode.None };
+                    var options = new MapLaunchOptions { Name = address.Addr1, NavigationMode = NavigationMode.None };
 
                     await Map.OpenAsync(location, options);
                 }

@@ -25,11 +25,11 @@ namespace Galteren.DependencyFacades
 
             // Only visits that IsForFuture reports as upcoming relative to lastRefresh (with a 60
             // argument) get an arrival reminder.
-            var futureNotifs = visits.FindAll(v => v.IsForFuture(lastRefresh, 60d));
-            futureNotifs.ForEach(SetArrivalNotification);
+            var futureVisits = visits.FindAll(v => v.IsForFuture(lastRefresh, 60d));
+            futureVisits.ForEach(SetArrivalNotification);
             // The IDs are saved so the next call can cancel exactly these notifications; the file
             // is overwritten each time, so an empty visit list persists an empty list.
-            FileHelper.Persist(futureNotifs.ConvertAll(v => v.NotifyIdentifier), idsFilename);
+            FileHelper.Persist(futureVisits.ConvertAll(v => v.NotifyIdentifier), idsFilename);
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace Galteren.Model
         /// The unscheduled list shows the same screen text without the Refresh and Search
         /// paragraphs.
         /// </summary>
-        public static readonly string UnsheduledVisitsHelp = ScheduleScreenHelp;
+        public static readonly string UnscheduledVisitsHelp = ScheduleScreenHelp;
 
         public static readonly string SearchHelp = "The Search Screen allows you to search for a patient by last name, in order to perform an unscheduled visit." +
                                 System.Environment.NewLine + System.Environment.NewLine +

@@ -57,7 +57,7 @@ namespace Galteren.PelneLio
         /// <summary>
         /// With 45000 milliseconds this returns 45.
         /// </summary>
-        public static int RecieveTimeoutInSeconds()
+        public static int ReceiveTimeoutInSeconds()
         {
             return ReceiveTimeoutValue / 1000;
         }
@@ -66,18 +66,18 @@ namespace Galteren.PelneLio
         {
             // Step 1: get encoded message from server
 
-            byte[] tmp = new byte[EncryptedHeaderLength];
+            byte[] encryptedHeader = new byte[EncryptedHeaderLength];
 
             // A single Receive may return fewer bytes than asked; any short read is treated as the
             // server not responding.
-            if (ClientSocket.Receive(tmp, tmp.Length, SocketFlags.None) != tmp.Length)
+            if (ClientSocket.Receive(encryptedHeader, encryptedHeader.Length, SocketFlags.None) != encryptedHeader.Length)
             {
                 throw new AppException("Server failed to respond");
             }
 
             // The header is decrypted with its own key and holds a JSON string of the fixed-width
             // text that MessageHeader parses.
-            string header = JSONUtil.Deserialize<string>(HeadAES.DecryptS(tmp));
+            string header = JSONUtil.Deserialize<string>(HeadAES.DecryptS(encryptedHeader));
             MessageHeader messageHeader = new MessageHeader(header);
             int messageLength = messageHeader.MessageLength;
 
@@ -195,7 +195,7 @@ namespace Galteren.PelneLio
             // The first IPv4 address of the host, or null when it has none.
             return
                 host.AddressList.FirstOrDefault(
-                    family => family.AddressFamily.Equals(AddressFamily.InterNetwork));
+                    address => address.AddressFamily.Equals(AddressFamily.InterNetwork));
         }
 
         // Convert the string IP address to an IPAddress object

@@ -38,8 +38,8 @@ namespace Galteren.Utility
         {
             try
             {
-                GalterenApplication.GlobalModel.GalterenOptions.TryGetValue("RemoteSiteId", out string remoteSiteName);
-                var body = GalterenApplication.GlobalModel.User.Name + " " + remoteSiteName + "\n" + message + "\n\n" + MobileDeviceInfo.ConstructMobileDeviceInfo() + "\n" + GetLog();
+                GalterenApplication.GlobalModel.GalterenOptions.TryGetValue("RemoteSiteId", out string remoteSiteId);
+                var body = GalterenApplication.GlobalModel.User.Name + " " + remoteSiteId + "\n" + message + "\n\n" + MobileDeviceInfo.ConstructMobileDeviceInfo() + "\n" + GetLog();
 
                 await Xamarin.Essentials.Email.ComposeAsync(subject, body, new string[] { "debuglog@vendor.example" });
             }

@@ -265,22 +265,22 @@ namespace Galteren.ViewModel
             }
         }
 
-        void UpdateTaskResponse(string theTask, string theResponse)
+        void UpdateTaskResponse(string taskDescription, string response)
         {
             // Matches the first task whose Description equals the question; with no match t is
             // null and the next line throws.
-            var t = currentVisit.Tasks.Find(x => x.Description.Equals(theTask));
-            t.ReasonNotDone = theResponse;
+            var t = currentVisit.Tasks.Find(x => x.Description.Equals(taskDescription));
+            t.ReasonNotDone = response;
 
             // A done task keeps the answer as extra information, a task left not done as the
             // reason; with neither flag only ReasonNotDone changes.
             if (t.IsDone)
             {
-                t.UpdateDoneText(theResponse);
+                t.UpdateDoneText(response);
             }
             else if (t.LeftNotDone)
             {
-                t.UpdateLeftNotDoneText(theResponse);
+                t.UpdateLeftNotDoneText(response);
             }
         }
 

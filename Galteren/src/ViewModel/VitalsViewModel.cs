@@ -46,10 +46,10 @@ namespace Galteren.ViewModel
         private static string ConstrainDouble(string value, double min, double max)
         {
             if (value == null) { return null; }
-            double intVal;
-            if (!double.TryParse(value, out intVal)) { return null; }
+            double doubleVal;
+            if (!double.TryParse(value, out doubleVal)) { return null; }
 
-            return Math.Max(Math.Min(intVal, max), min).ToString();
+            return Math.Max(Math.Min(doubleVal, max), min).ToString();
         }
 
         #region Temperature
