@@ -95,7 +95,7 @@ namespace Galteren.Tests
 
         protected void OfficeUp() => Office.Start(Port);
 
-        protected string File(string name) => Path.Combine(Dir, name);
+        protected string DataFile(string name) => Path.Combine(Dir, name);
 
         protected static List<(string Title, string Body, DateTime NotifyTime)> Pending()
         {

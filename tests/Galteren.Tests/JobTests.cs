@@ -5,11 +5,11 @@ using Xunit;
 
 namespace Galteren.Tests
 {
-    /// <summary>One test a job of the design ("The jobs"), typed the way a user does.</summary>
+    /// <summary>One test a job of the app, typed the way a user does.</summary>
     public class JobTests : AppTest
     {
         [Fact]
-        public void J01_SignIn()
+        public void SignInValidatesAndOpensTheSchedule()
         {
             Do("tap login");
             Assert.Contains("Please enter an IP. / Please enter a port. / Please enter a username. / Please enter a password.", Screen);
@@ -25,7 +25,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J02_ScheduleRefreshesAndSurvivesARestart()
+        public void ScheduleRefreshesAndSurvivesARestart()
         {
             Assert.Contains("row 4: ", SignIn());
             Office.Data.Visits.RemoveAll(v => v.VisitPrimekey == 1004);
@@ -42,7 +42,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J03_PatientSearchListsUnscheduledVisits()
+        public void PatientSearchListsUnscheduledVisits()
         {
             SignIn();
             Do("toolbar Search", "tap GetPatientButton");
@@ -54,7 +54,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J04_Arrive()
+        public void ArriveChecksDayBatteryGpsAndOffice()
         {
             SignIn();
             Do("row 1 3", "tap Arrive");
@@ -76,7 +76,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J05_TaskAnswers()
+        public void TaskAnswers()
         {
             Arrive(1);
             Do("tap 14", "tap 16", "tap ResponseButton", "check 3", "check 5", "toolbar Exit");
@@ -95,7 +95,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J06_Vitals()
+        public void Vitals()
         {
             Arrive(1);
             Assert.Contains("image: heart_red.png", Screen);
@@ -110,7 +110,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J07_Comments()
+        public void Comments()
         {
             Arrive(0);
             Do("toolbar *Comment*");
@@ -121,7 +121,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J08_SignatureAndEvv()
+        public void SignatureAndEvv()
         {
             Arrive(2);
             Do("toolbar Sign", "check ChkService");
@@ -135,13 +135,13 @@ namespace Galteren.Tests
             Assert.Equal("Patient was asleep", Read<Visit>("Coffee.txt").PatientAgreesWithServiceReason);
             Assert.Equal(3, visit.PointsForSignature.Length);
             Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, visit.SignatureBytes.Take(4));
-            Assert.True(System.IO.File.Exists(File("sp" + visit.Guid)) && System.IO.File.Exists(File("sb" + visit.Guid)));
+            Assert.True(File.Exists(DataFile("sp" + visit.Guid)) && File.Exists(DataFile("sb" + visit.Guid)));
         }
 
         [Fact]
-        public void J09_VoiceSignature()
+        public void VoiceSignature()
         {
-            var wav = File("voice.wav");
+            var wav = DataFile("voice.wav");
             WriteWav(wav);
             Arrive(0);
             Do("mic " + wav, "toolbar Sign", "toolbar Voice Signature", "tap RecordButton");
@@ -157,7 +157,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J10_Depart()
+        public void Depart()
         {
             Arrive(0);
             Do("tap Depart");
@@ -168,7 +168,7 @@ namespace Galteren.Tests
             Do("alert OK");
             Assert.Contains("== SchedulePage", Screen);
             Assert.Null(Model.IncompleteVisit);
-            Assert.False(System.IO.File.Exists(File("Coffee.txt")));
+            Assert.False(File.Exists(DataFile("Coffee.txt")));
             Assert.Single(Model.GetCompletedVisits());
             OfficeUp();
             Do("toolbar Refresh");
@@ -179,7 +179,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J11_CancelIsSentOrKeptAndRetried()
+        public void CancelIsSentOrKeptAndRetried()
         {
             Arrive(0);
             var guid = Model.IncompleteVisit.Guid;
@@ -196,7 +196,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J12_CallAndDirections()
+        public void CallAndDirections()
         {
             SignIn();
             Do("row 1 0", "tap call_button");
@@ -207,10 +207,10 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J13_PatientFeatures()
+        public void PatientFeatures()
         {
-            var photo = File("photo.png");
-            System.IO.File.WriteAllBytes(photo, new byte[] { 0x89, 0x50, 0x4e, 0x47, 1, 2, 3 });
+            var photo = DataFile("photo.png");
+            File.WriteAllBytes(photo, new byte[] { 0x89, 0x50, 0x4e, 0x47, 1, 2, 3 });
             SignIn();
             Do("row 1 0", "toolbar Patient");
             OfficeDown();
@@ -226,11 +226,11 @@ namespace Galteren.Tests
             Assert.Contains("alert: Photo sent", Screen);
             var sent = Assert.Single(Office.Photos);
             Assert.Equal(("01C1001A1", "Wound"), (sent.ClientKey, sent.Title));
-            Assert.Equal(System.IO.File.ReadAllBytes(photo), sent.Bytes);
+            Assert.Equal(File.ReadAllBytes(photo), sent.Bytes);
         }
 
         [Fact]
-        public void J14_EmployeeFeatures()
+        public void EmployeeFeatures()
         {
             SignIn();
             Office.Completed.Add(new BackOffice.CompletedVisit("aide1", new Galteren.PelneLio.RsVisitCompleted
@@ -245,7 +245,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J15_OfficeMessages()
+        public void OfficeMessages()
         {
             SignIn();
             Do("toolbar Employee", "tap Show Messages");
@@ -265,7 +265,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J16_HelpPrivacyPolicyAndSendLog()
+        public void HelpPrivacyPolicyAndSendLog()
         {
             Do("toolbar Help");
             Assert.Contains("== HelpPage: Help ==", Screen);
@@ -275,7 +275,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J17_DebugMenu()
+        public void DebugMenu()
         {
             SignIn();
             Do("toolbar Help", "tap Debug Menu", "tap ShowDebugInfo");
@@ -288,7 +288,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J18_InactivityLock()
+        public void InactivityLock()
         {
             SignIn();
             Lock.Timeout = TimeSpan.FromMilliseconds(1500);
@@ -307,7 +307,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J19_VisitReminders()
+        public void VisitReminders()
         {
             SignIn();
             var tomorrow = DateTime.Today.AddDays(1).AddHours(9);
@@ -318,7 +318,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J20_LowBattery()
+        public void LowBattery()
         {
             Arrive(0);
             Do("battery 8");
@@ -331,7 +331,7 @@ namespace Galteren.Tests
         }
 
         [Fact]
-        public void J21_VisitInProgressReopensAfterRestart()
+        public void VisitInProgressReopensAfterRestart()
         {
             Arrive(0);
             Do("tap 11");
@@ -347,7 +347,7 @@ namespace Galteren.Tests
 
         internal static void WriteWav(string path, int samples = 2400)
         {
-            using var w = new BinaryWriter(System.IO.File.Create(path));
+            using var w = new BinaryWriter(File.Create(path));
             w.Write("RIFF"u8); w.Write(36 + samples * 2); w.Write("WAVEfmt "u8); w.Write(16); w.Write((short)1); w.Write((short)1);
             w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16); w.Write("data"u8); w.Write(samples * 2);
             for (int i = 0; i < samples; i++) w.Write((short)(20000 * Math.Sin(i / 5.0)));
